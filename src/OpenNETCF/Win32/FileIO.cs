@@ -1,0 +1,5 @@
+using OpenNETCF.Runtime.InteropServices;
+
+
+namespace OpenNETCF.Win32 {
+}

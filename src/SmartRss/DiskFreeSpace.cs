@@ -1,0 +1,14 @@
+/*
+ * Holds a disk's free bytes available, total bytes and total free bytes.
+ */
+using OpenNETCF.Runtime.InteropServices;
+using OpenNETCF.Win32;
+
+namespace SmartRss {
+	public struct DiskFreeSpace {
+		public long FreeBytesAvailable;
+		public long TotalBytes;
+		public long TotalFreeBytes;
+	}//DiskFreeSpace Struct
+
+}
