@@ -4,6 +4,7 @@
  */
 using System;
 using System.Xml;
+using System.Web;
 
 namespace SmartRss {
 	public class AtomEntryReader {

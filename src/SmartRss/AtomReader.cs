@@ -5,6 +5,7 @@
  */
 using System;
 using System.Xml;
+using System.Web;
 
 namespace SmartRss {
 	public class AtomReader {

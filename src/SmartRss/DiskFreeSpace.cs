@@ -1,7 +1,6 @@
 /*
  * Holds a disk's free bytes available, total bytes and total free bytes.
  */
-using OpenNETCF.Runtime.InteropServices;
 using OpenNETCF.Win32;
 
 namespace SmartRss {

@@ -11,6 +11,7 @@ using System.Drawing;
 using System.Net;
 using System.IO;
 using System.Security.Cryptography;
+using System.Web;
 
 namespace SmartRss
 {

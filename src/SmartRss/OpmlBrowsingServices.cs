@@ -11,6 +11,7 @@ using System.Net;
 using System.Xml;
 using System.Text;
 using System.Windows.Forms;
+using System.Web;
 
 namespace SmartRss
 {

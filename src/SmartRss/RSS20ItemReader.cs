@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Web;
 
 namespace SmartRss
 {

@@ -37,6 +37,7 @@ namespace SmartRss {
 		/// Filled from the ttl element through Helper.ParseTimeSpan; zero when absent.
 		/// </summary>
 		private TimeSpan _timeToLive;
+		private string _channelUrl = String.Empty;
 
 		/// <summary>
 		/// Created in the constructor and exposed only through a getter, so readers add to it but
@@ -230,6 +231,44 @@ namespace SmartRss {
 		public Rss20ItemCollection Items {
 			get {
 				return itemList;
+			}
+		}
+
+		/// <summary>
+		/// The address the channel is retrieved from.
+		/// </summary>
+		public string ChannelUrl {
+			get {
+				return _channelUrl;
+			}
+			set {
+				_channelUrl = value;
+			}
+		}
+
+		/// <summary>
+		/// The number of items not read yet.
+		/// </summary>
+		public int NewItemCount {
+			get {
+				int count = 0;
+				for (int i = 0; i < itemList.Count; i++) {
+					if (!itemList[i].IsRead) count++;
+				}
+				return count;
+			}
+		}
+
+		/// <summary>
+		/// The number of items with a podcast enclosure.
+		/// </summary>
+		public int PodcastShowCount {
+			get {
+				int count = 0;
+				for (int i = 0; i < itemList.Count; i++) {
+					if (PodCast.ShowManager.HasPodcast(itemList[i])) count++;
+				}
+				return count;
 			}
 		}
 	}

@@ -10,77 +10,15 @@ namespace SmartRss {
 	/// Represents an RSS 2.0 Item
 	/// </summary>
 	[Serializable]
-	public class Rss20Item {
-		private string _title = String.Empty;
-		private string _link = String.Empty;
-		private string _description = String.Empty;
-		private string _author = String.Empty;
+	public partial class Rss20Item {
 		private Rss20ItemCategoryCollection _categories;
 		private string _source = String.Empty;
 		private string _source2 = String.Empty;
 		private string _comments = String.Empty;
-		/// <summary>
-		/// Rss20ItemReader fills an empty guid with Helper.GetMD5 of the link.
-		/// </summary>
-		private string _guid = String.Empty;
-		/// <summary>
-		/// MinValue means no date was read; both item readers then set NoPubDate.
-		/// </summary>
-		private DateTime _pubDate = System.DateTime.MinValue;
-		private bool _noPubDate = false;
 		private string _encodedContent = String.Empty;
 
 		public Rss20Item() {
 			_categories = new Rss20ItemCategoryCollection();
-		}
-		/// <summary>
-		/// The title of the item.
-		/// Example: Venice Film Festival Tries to Quit Sinking
-		/// </summary>
-		public string Title {
-			get {
-				return _title;
-			}
-			set {
-				_title = value;
-			}
-		}
-		/// <summary>
-		/// The URL of the item.
-		/// Example: http://www.nytimes.com/2002/07/19/movies/19FEST.html
-		/// </summary>
-		public string Link {
-			get {
-				return _link;
-			}
-			set {
-				_link = value;
-			}
-		}
-		/// <summary>
-		/// The item synopsis.
-		/// Example: Some of the most heated chatter at the Venice Film Festival this week was about the way that the arrival of the stars at the Palazzo del Cinema was being staged. 
-		/// </summary>
-		public string Description {
-			// Atom fills this from content or summary without decoding; RSS fills it from
-			// description, HTML-decoded and trimmed.
-			get {
-				return _description;
-			}
-			set {
-				_description = value;
-			}
-		}
-		/// <summary>
-		/// Email address of the author of the item.
-		/// </summary>
-		public string Author {
-			get {
-				return _author;
-			}
-			set {
-				_author = value;
-			}
 		}
 		/// <summary>
 		/// Includes the item in one or more categories. 
@@ -125,40 +63,6 @@ namespace SmartRss {
 			}
 		}
 		/// <summary>
-		/// A string that uniquely identifies the item. 
-		/// </summary>
-		public string Guid {
-			get {
-				return _guid;
-			}
-			set {
-				_guid = value;
-			}
-		}
-		/// <summary>
-		/// Indicates when the item was published. 
-		/// Example: Sun, 19 May 2002 15:21:36 GMT
-		/// </summary>
-		public DateTime PubDate {
-			get {
-				return _pubDate;
-			}
-			set {
-				_pubDate = value;
-			}
-		}
-		/// <summary>
-		/// Sets value that in case that publish date was not found
-		/// </summary>
-		public bool NoPubDate {
-			get {
-				return _noPubDate;
-			}
-			set {
-				_noPubDate = value;
-			}
-		}
-		/// <summary>
 		/// encoded content
 		/// </summary>
 		public string EncodedContent {
@@ -173,21 +77,6 @@ namespace SmartRss {
 			}
 			set {
 				_encodedContent = value;
-			}
-		}
-		/// <summary>
-		/// Null for items without media; DownloadListView.findShows skips such items.
-		/// </summary>
-		private Enclosure _enclosure;
-		/// <summary>
-		/// describes a media object attached to an item
-		/// </summary>
-		public Enclosure Enclosure {
-			get {
-				return _enclosure;
-			}
-			set {
-				_enclosure = value;
 			}
 		}
 	}

@@ -270,7 +270,7 @@ namespace SmartRss
 
                 // Downloading, stopping and deleting share one icon, and paused and waiting share
                 // another.
-                if (show.State == PodcastShowState.Undefined)
+                if (show.State == PodcastShowState.Stopped)
                 {
                     imagePath = Helper.GetImageResourcePath("Stopped.bmp");
 

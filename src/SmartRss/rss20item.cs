@@ -11,7 +11,7 @@ using System.Collections;
 
 namespace SmartRss
 {
-	public class Rss20Item
+	public partial class Rss20Item
 	{
 		#region Fields/Properties
 		private string _title		   = string.Empty;
@@ -116,7 +116,7 @@ namespace SmartRss
 		#endregion
 	}
 
-    public class Rss20ItemCollection
+    public partial class Rss20ItemCollection
     {
         #region Fields/Properties
         private ArrayList _list2;

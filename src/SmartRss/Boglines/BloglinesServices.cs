@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Xml;
 using System.Text;
+using System.Web;
 
 namespace SmartRss.Boglines
 {

@@ -8,6 +8,7 @@
 using System;
 using System.Collections;
 using System.Text;
+using System.Web;
 
 namespace SmartRss.PodCast {
 	/// <summary>

@@ -5,6 +5,7 @@ using System.IO;
 using System.Xml;
 using System.Text;
 using System.Threading;
+using System.Web;
 
 namespace SmartRss.PodCast
 {

@@ -150,7 +150,7 @@ namespace MilaRa.Windows.Forms
 	/// One row of a custom-drawn list; Tag holds the caller's object. Width and Height read and
 	/// write the stored Bounds, so setting them changes Bounds.
 	/// </summary>
-	public class OwnerDrawnListItem 
+	public partial class OwnerDrawnListItem 
 	{
 		private System.Drawing.Rectangle _rect = new Rectangle(0, 0, 0,0);
 		private Font _font;
