@@ -3276,6 +3276,7 @@ namespace SmartRss
             // 
             // mnuBrowser
             // 
+            this.mnuBrowser.MenuItems.Add(this.mnuDownloadImages);
             this.mnuBrowser.MenuItems.Add(this.mnuPreFetchImages);
             this.mnuBrowser.Text = "Browser settings";
             // 
@@ -3336,6 +3337,7 @@ namespace SmartRss
             this.mainToolBar.Buttons.Add(this.tbBtnToggleNew);
             this.mainToolBar.Buttons.Add(this.tbBtnDownload);
             this.mainToolBar.Name = "mainToolBar";
+            this.mainToolBar.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.mainToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.mainToolBar_ButtonClick);
             // 
             // tbBtnToggleNew

@@ -631,12 +631,14 @@ namespace SmartRss.PodCast
 			this.mainToolBar.Buttons.Add(this.tbBtnStop);
 			this.mainToolBar.Buttons.Add(this.tbBtnDelete);
 			this.mainToolBar.Name = "mainToolBar";
+			this.mainToolBar.Dock = System.Windows.Forms.DockStyle.Bottom;
 			this.mainToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.mainToolBar_ButtonClick);
 			// 
 			// DownloadList
 			// 
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
 			this.ClientSize = new System.Drawing.Size(176, 180);
+			this.Controls.Add(this.mainToolBar);
 			this.Menu = this.mainMenu1;
 			this.Name = "DownloadList";
 			this.Text = "Download List";

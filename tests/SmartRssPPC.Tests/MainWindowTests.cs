@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using SmartRss;
+using Xunit;
+
+namespace SmartRssPPC.Tests
+{
+	public class MainWindowTests : MainWindowFixture
+	{
+		private static readonly DateTime Day = new DateTime(2026, 12, 10, 8, 0, 0, DateTimeKind.Utc);
+
+		[Fact]
+		public void StartOnAnEmptyDataFolderFetchesTheDefaultChannels()
+		{
+			Web.PutHost("www.milara.com", "Feeds/SmartRssInit.xml", TestWeb.Opml(
+				"<outline title=\"Daily\" category=\"News\" xmlUrl=\"http://www.milara.com/Feeds/daily.xml\" />"));
+			Web.PutHost("www.milara.com", "Feeds/daily.xml", TestWeb.Rss("Daily",
+				TestWeb.Item("d1", Day), TestWeb.Item("d2", Day.AddDays(-1))));
+			Web.UseAsProxy();
+			Ui.Answer("Yes");
+
+			Start();
+
+			Assert.Equal(1, Feeds.Count);
+			Assert.Equal("Daily", Feeds[0].Title);
+			Assert.Equal("News", Feeds[0].Category);
+			Assert.Equal("(2) News", Tree.Nodes[0].Text);
+			Assert.Equal("(2) Daily", Tree.Nodes[0].Nodes[0].Text);
+			Assert.Equal(2, ItemList.Items.Count);
+			Assert.True(File.Exists(Config.DataFilePathAndName));
+		}
+
+		[Fact]
+		public void BrowseMovesThroughCategoriesChannelsAndNewArticles()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One",
+				Web.Put("b.xml", TestWeb.Rss("Beta", TestWeb.Item("b1", Day), TestWeb.Item("b2", Day.AddDays(-1)))), "Two");
+			Start();
+			Assert.Equal(2, Tree.Nodes.Count);
+			Assert.Equal("a1", ((Rss20Item)ItemList.Items[0].Tag).Guid);
+
+			// Down from the last channel of a category goes to the next category, then into it.
+			Ui.Call(Main, "OnKeyDown", new KeyEventArgs(Keys.Down));
+			Assert.Equal("Two", Tree.SelectedNode.Tag);
+			Ui.Call(Main, "OnKeyDown", new KeyEventArgs(Keys.Down));
+			Assert.Equal(2, ItemList.Items.Count);
+			Assert.Equal("b1", ((Rss20Item)ItemList.Items[0].Tag).Guid);
+			Ui.Call(Main, "OnKeyDown", new KeyEventArgs(Keys.Right));
+			Assert.Equal(1, ItemList.SelectedIndex);
+
+			// With "New articles only", a channel with nothing new leaves the tree.
+			Ui.Call(Main, "MarkSelectedChannelAsRead");
+			Ui.Click(Main, "mnuItemNewArticles");
+			Assert.Equal(1, Tree.Nodes.Count);
+			Assert.Equal("(1) One", Tree.Nodes[0].Text);
+			Ui.Click(Main, "mnuItemNewArticles");
+			Assert.Equal(2, Tree.Nodes.Count);
+		}
+
+		[Fact]
+		public void ReadingAnItemMarksItReadAndMovesOn()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day), TestWeb.Item("a2", Day.AddDays(-1)))), "One");
+			Start();
+
+			Ui.Call(Main, "OnKeyDown", new KeyEventArgs(Keys.Return));
+
+			WebBrowser browser = Ui.Get<WebBrowser>(Main, "browser");
+			Assert.True(browser.Visible);
+			Assert.False(ItemList.Visible);
+			Assert.Equal(1, Feeds[0].NewItemCount);
+			Assert.True(StoredChannel(0).Items[0].IsRead);
+			Feeds.FromFile();
+			Assert.Equal(1, Feeds[0].NewItemCount);
+
+			Ui.Answer("OK");
+			Ui.Answer("OK");
+			Ui.Click(Main, "mnuDpad");
+			Ui.Call(Main, "OnKeyDown", new KeyEventArgs(Keys.Down));
+			Assert.Equal(1, Ui.Get<ComboBox>(Main, "theComboBox").SelectedIndex);
+			Assert.Equal(0, Feeds[0].NewItemCount);
+			Assert.True(StoredChannel(0).Items[1].IsRead);
+
+			Ui.Call(Main, "NavBack");
+			Assert.True(ItemList.Visible);
+			Assert.False(browser.Visible);
+			Assert.Equal("One", Tree.Nodes[0].Text);
+		}
+	}
+}
