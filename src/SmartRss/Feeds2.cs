@@ -259,6 +259,12 @@ namespace SmartRss
 					added.Add(downloaded.Items[i]);
 			}
 			CutChannel(channel);
+			// An old item the cut drops again is nothing new.
+			for (int i = added.Count - 1; i >= 0; i--)
+			{
+				if (channel.Items.FindIndexByGuid(((Rss20Item)added[i]).Guid) == -1)
+					added.RemoveAt(i);
+			}
 
 			channel.ChannelUrl = link.ChannelUrl;
 			channel.Title = downloaded.Title;
@@ -272,9 +278,7 @@ namespace SmartRss
 			{
 				for (int i = 0; i < added.Count; i++)
 				{
-					Rss20Item item = (Rss20Item)added[i];
-					if (channel.Items.FindIndexByGuid(item.Guid) != -1)
-						html.Append(Helper.Rss20ItemToHtmlString(item, channel.Title, channel.LastBuildDate, _config));
+					html.Append(Helper.Rss20ItemToHtmlString((Rss20Item)added[i], channel.Title, channel.LastBuildDate, _config));
 				}
 			}
 			_preFetchedHtml = html.ToString();

@@ -87,5 +87,127 @@ namespace SmartRssPPC.Tests
 			Assert.False(browser.Visible);
 			Assert.Equal("One", Tree.Nodes[0].Text);
 		}
+
+		[Fact]
+		public void GetNewsForTheChannelTheCategoryAndAllChannels()
+		{
+			string a = Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day)));
+			string b = Web.Put("b.xml", TestWeb.Rss("Beta", TestWeb.Item("b1", Day)));
+			Subscribe(a, "One", b, "Two");
+			Start();
+			Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day), TestWeb.Item("a2", Day.AddDays(1))));
+			Web.Put("b.xml", TestWeb.Rss("Beta", TestWeb.Item("b1", Day), TestWeb.Item("b2", Day.AddDays(1))));
+
+			Ui.CloseRetrieveWhenDone();
+			Ui.Click(Main, "mnuSelectedChannels");
+			Assert.Equal(2, Feeds[0].NewItemCount);
+			Assert.Equal(1, Feeds[1].NewItemCount);
+			Assert.Equal("(2) Alpha", Tree.Nodes[0].Nodes[0].Text);
+			Assert.Equal("a2", ((Rss20Item)ItemList.Items[0].Tag).Guid);
+
+			Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a3", Day.AddDays(2))));
+			Ui.CloseRetrieveWhenDone();
+			Ui.Click(Main, "mnuGetNewsCat");
+			Assert.Equal(3, Feeds[0].NewItemCount);
+			Assert.Equal(1, Feeds[1].NewItemCount);
+
+			Ui.CloseRetrieveWhenDone();
+			Ui.Click(Main, "mnuAllChannels");
+			Assert.Equal(2, Feeds[1].NewItemCount);
+			Feeds.FromFile();
+			Assert.Equal(2, Feeds[1].NewItemCount);
+		}
+
+		[Fact]
+		public void AddChannelByAddressThroughTheWizard()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
+			string b = Web.Put("b.xml", TestWeb.Rss("Beta", TestWeb.Item("b1", Day), TestWeb.Item("b2", Day)));
+			Start();
+			Ui.OnShown<FormAddWizard>(delegate(FormAddWizard wizard) { Ui.Click(wizard, "mnuSelect"); });
+			Ui.OnShown<FrmAddFeed>(delegate(FrmAddFeed dlg)
+			{
+				dlg.Url = b;
+				Ui.Click(dlg, "menuItemGo");
+			});
+			Ui.CloseRetrieveWhenDone();
+
+			Ui.Click(Main, "feeds_new");
+
+			Assert.Equal(2, Feeds.Count);
+			Assert.Equal("Beta", Feeds[1].Title);
+			Assert.Equal(b, Feeds[1].ChannelUrl);
+			Assert.Equal(2, Tree.Nodes.Count);
+			Assert.Equal("(2) Un-Categorized", Tree.Nodes[1].Text);
+			Assert.Null(Ui.Find<FormAddWizard>());
+		}
+
+		[Fact]
+		public void EditDeleteAndMarkChannelsAndCategoriesRead()
+		{
+			string a = Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day)));
+			Subscribe(a, "One", Web.Put("b.xml", TestWeb.Rss("Beta", TestWeb.Item("b1", Day))), "One",
+				Web.Put("c.xml", TestWeb.Rss("Gamma", TestWeb.Item("c1", Day))), "Two");
+			Start();
+
+			// Edit keeps the address and retrieves the channel again.
+			Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day), TestWeb.Item("a2", Day)));
+			Ui.OnShown<FrmAddFeed>(delegate(FrmAddFeed dlg)
+			{
+				Assert.Equal(a, dlg.Url);
+				Ui.Click(dlg, "menuItemGo");
+			});
+			Ui.CloseRetrieveWhenDone();
+			Ui.Click(Main, "Feeds_Edit");
+			Assert.Equal(3, Feeds.Count);
+			Assert.Equal(2, Feeds[0].NewItemCount);
+
+			Ui.Click(Main, "Feeds_AllRead");
+			Assert.Equal(0, Feeds[0].NewItemCount);
+			Assert.True(StoredChannel(0).Items[1].IsRead);
+			Assert.Equal("(1) One", Tree.Nodes[0].Text);
+
+			Ui.Call(Main, "MarkSelectedCategoryAsRead");
+			Assert.Equal(0, Feeds[1].NewItemCount);
+			Assert.Equal(1, Feeds[2].NewItemCount);
+			Assert.Equal("One", Tree.Nodes[0].Text);
+
+			string fileName = Feeds[0].ChannelFileName;
+			Ui.Answer("Yes");
+			Ui.Click(Main, "Feeds_Delete");
+			Assert.Equal(2, Feeds.Count);
+			Assert.Equal("Beta", Feeds[0].Title);
+			Assert.False(File.Exists(Config.SubDataPath + "\\" + fileName + ".chn"));
+			Feeds.FromFile();
+			Assert.Equal(2, Feeds.Count);
+			Assert.Equal(1, Tree.Nodes[0].Nodes.Count);
+		}
+
+		[Fact]
+		public void CategoriesDialogMovesAChannelAndExportWritesOpml()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One",
+				Web.Put("b.xml", TestWeb.Rss("Beta", TestWeb.Item("b1", Day))), "One");
+			Start();
+			Ui.OnShown<FrmCatAssignChannel>(delegate(FrmCatAssignChannel dlg)
+			{
+				Ui.Get<TextBox>(dlg, "txtCatName").Text = " Tech ";
+				Ui.Click(dlg, "menuItemAssign");
+				Ui.Click(dlg, "menuItemDone");
+			});
+			Ui.Click(Main, "mnuCategory");
+
+			Assert.Equal("Tech", Feeds[0].Category);
+			Assert.Equal(new[] { "(1) Tech", "(1) One" }, new[] { Tree.Nodes[0].Text, Tree.Nodes[1].Text });
+			Feeds.FromFile();
+			Assert.Equal("Tech", Feeds[0].Category);
+
+			Ui.Answer("OK");
+			Ui.Click(Main, "mnuExportOpml");
+			ChannelLinkCollection links = new OpmlReader(Config.DataPath + "\\SmartRss.opml").Read();
+			Assert.Equal(2, links.Count);
+			Assert.Equal("Tech", links[0].Category);
+			Assert.Equal(Feeds[1].ChannelUrl, links[1].ChannelUrl);
+		}
 	}
 }
