@@ -82,7 +82,7 @@ namespace SmartRssPPC.Tests
 		public void Dispose()
 		{
 			_watchdog.Dispose();
-			if (Main != null)
+			if (Main != null && !Main.IsDisposed)
 			{
 				Main.Close();
 				Main.Dispose();

@@ -209,5 +209,173 @@ namespace SmartRssPPC.Tests
 			Assert.Equal("Tech", links[0].Category);
 			Assert.Equal(Feeds[1].ChannelUrl, links[1].ChannelUrl);
 		}
+
+		[Fact]
+		public void TogglesChangeTheViewForThisRunOnly()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
+			Start();
+			string[] toggles = { "mnuWrapText", "mnuForceVertical", "mnuContextMenu", "mnuDpad", "mnuDownloadImages", "mnuPreFetchImages" };
+			foreach (string toggle in toggles)
+			{
+				Ui.Answer("OK");
+				Ui.Click(Main, toggle);
+				Assert.Equal(toggle != "mnuWrapText" && toggle != "mnuContextMenu" && toggle != "mnuForceVertical" && toggle != "mnuDownloadImages",
+					Ui.Get<MenuItem>(Main, toggle).Checked);
+			}
+
+			SmartRssConfig config = Ui.Get<SmartRssConfig>(Main, "_theConfig");
+			Assert.False(ItemList.WrapText);
+			Assert.False(config.ForceVertical);
+			Assert.Null(ItemList.ContextMenu);
+			Assert.Null(Tree.ContextMenu);
+			Assert.True(Ui.Get<bool>(Main, "dPadNav"));
+			Assert.False(config.ShowImages);
+			Assert.True(config.PreFetchImages);
+			Assert.Contains("demo will not save", Ui.Messages[Ui.Messages.Count - 1]);
+			// The demo saves nothing: the next start has the defaults again.
+			SmartRssConfig next = SmartRssConfig.LoadConfigFromFile();
+			Assert.True(next.WrapText && next.ShowImages && !next.PreFetchImages && !next.Dpad);
+		}
+
+		[Fact]
+		public void OtherSettingsRefuseMoreThanFiveItemsAndCutTheStoredLists()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day), TestWeb.Item("a2", Day.AddDays(-1)),
+				TestWeb.Item("a3", Day.AddDays(-2)))), "One");
+			Start();
+			Ui.OnShown<FrmSettings>(delegate(FrmSettings dlg)
+			{
+				Ui.Get<TextBox>(dlg, "txtMaxItems").Text = "6";
+				Ui.Answer("OK");
+				Ui.Click(dlg, "mnuDone");
+				Assert.True(dlg.Visible);
+				Assert.Contains("5 items", Ui.Messages[Ui.Messages.Count - 1]);
+
+				Ui.Get<TextBox>(dlg, "txtMaxItems").Text = "2";
+				Ui.Click(dlg, "mnuDone");
+			});
+			Ui.Answer("OK");
+
+			Ui.Click(Main, "mnuOtherSettings");
+
+			Assert.Equal(2, Ui.Get<SmartRssConfig>(Main, "_theConfig").MaxItemsPerChannel);
+			Assert.Equal(2, StoredChannel(0).Items.Count);
+			Assert.Equal("a1", StoredChannel(0).Items[0].Guid);
+			Assert.Equal(2, Feeds[0].TotalItemCount);
+			Assert.Equal("(2) Alpha", Tree.Nodes[0].Nodes[0].Text);
+			Feeds.FromFile();
+			Assert.Equal(2, Feeds[0].NewItemCount);
+		}
+
+		[Fact]
+		public void SchedulesRetrieveInTheBackgroundUntilTheWindowCloses()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
+			Start();
+			Ui.OnShown<ScheduleSettings>(delegate(ScheduleSettings dlg)
+			{
+				Ui.Get<CheckBox>(dlg, "chkUseSchedule").Checked = true;
+				Ui.Get<CheckBox>(dlg, "chkStartSmartRss").Checked = true;
+				Ui.Get<TextBox>(dlg, "txtMinutes").Text = "30";
+				Ui.Click(dlg, "mnuDone");
+			});
+			Ui.Answer("OK");
+			Ui.Click(Main, "mnuShcedules");
+
+			SmartRssConfig config = Ui.Get<SmartRssConfig>(Main, "_theConfig");
+			Assert.True(config.UseSchedule);
+			Assert.Equal(30, config.ScheduleMinute);
+			Assert.NotNull(Ui.Get<System.Threading.Timer>(Main, "_getNewsTimer"));
+			Assert.NotNull(Ui.Get<System.Threading.Timer>(Main, "_setTriggerTimer"));
+			Assert.True(config.StartAppTriggerHandle > 0);
+
+			Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day), TestWeb.Item("a2", Day.AddDays(1))));
+			Ui.Call(Main, "GetNewsTimerProc", new object[] { null });
+			Assert.Equal(2, Feeds[0].NewItemCount);
+			Assert.Equal("(2) Alpha", Tree.Nodes[0].Nodes[0].Text);
+
+			// Closing the window pauses the podcast jobs and stops the timers.
+			SmartRss.PodCast.ShowManager shows = Ui.Get<SmartRss.PodCast.ShowManager>(Main, "_showManager");
+			Main.Close();
+			Assert.False(shows.Watching);
+			Assert.Null(Ui.Get<System.Threading.Timer>(Main, "_getNewsTimer"));
+			Assert.Null(Ui.Get<System.Threading.Timer>(Main, "_setTriggerTimer"));
+		}
+
+		[Fact]
+		public void AboutShowsFreeSpaceAndFindsANewerVersion()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
+			Start();
+			Web.PutHost("www.updates.example", "versions/smartrssPPCWM5.txt", "1.0.1");
+			Web.UseAsProxy();
+			Ui.OnShown<FrmAbout>(delegate(FrmAbout dlg)
+			{
+				Assert.EndsWith("storage space free.", Ui.Get<Label>(dlg, "lblInfo").Text);
+				Assert.Equal("SmartRss V1.0.0", Ui.Get<Label>(dlg, "label1").Text);
+				Ui.Answer("OK");
+				Ui.Click(dlg, "mnuCheckUpdates");
+				Assert.Contains("A newer version", Ui.Messages[Ui.Messages.Count - 1]);
+				Assert.Contains("Current: v1.0.1", Ui.Messages[Ui.Messages.Count - 1]);
+
+				Web.PutHost("www.updates.example", "versions/smartrssPPCWM5.txt", "1.0.0");
+				Ui.Answer("OK");
+				Ui.Click(dlg, "mnuCheckUpdates");
+				Assert.Contains("latest version", Ui.Messages[Ui.Messages.Count - 1]);
+				Ui.Click(dlg, "mnuDone");
+			});
+
+			Ui.Click(Main, "mnuAbout");
+		}
+
+		[Fact]
+		public void TodayScreenRotatesHeadlinesAndOpensTheTappedItem()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day), TestWeb.Item("a2", Day.AddDays(-1)))), "One");
+			Start();
+			const string key = "Software\\Microsoft\\Today\\Items\\SmartRssPPC";
+			try
+			{
+				Ui.Click(Main, "mnuToday");
+				Assert.Equal(1, TodayValue(key, "Enabled"));
+				Assert.EndsWith("SmartRssPPC.exe", (string)TodayValue(key, "EXE"));
+
+				// In the background the timer puts an unread headline on the Today screen.
+				Ui.Call(Main, "mainFrm_Deactivate", null, EventArgs.Empty);
+				Assert.True(Ui.Get<Timer>(Main, "todayTimer").Enabled);
+				Ui.Call(Main, "SetTodayData");
+				Assert.Equal(2, TodayValue(key, "NewItem"));
+				Assert.Equal("Alpha", TodayValue(key, "Title"));
+				Assert.Equal(0, TodayValue(key, "ChannelIndex"));
+
+				// A tap on the Today item opens that item when the window comes back.
+				Microsoft.Win32.RegistryKey today = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key, true);
+				today.SetValue("ItemIndex", 1);
+				today.SetValue("Display", 1);
+				today.Close();
+				Ui.Call(Main, "mainFrm_Activated", null, EventArgs.Empty);
+				Assert.False(Ui.Get<Timer>(Main, "todayTimer").Enabled);
+				Assert.True(Ui.Get<WebBrowser>(Main, "browser").Visible);
+				Assert.Equal(1, Ui.Get<ComboBox>(Main, "theComboBox").SelectedIndex);
+				Assert.True(StoredChannel(0).Items[1].IsRead);
+				Assert.Null(TodayValue(key, "Display"));
+
+				Ui.Click(Main, "mnuToday");
+				Assert.Null(Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key));
+			}
+			finally
+			{
+				Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key, false);
+			}
+		}
+
+		private static object TodayValue(string key, string name)
+		{
+			Microsoft.Win32.RegistryKey today = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key);
+			object value = today.GetValue(name);
+			today.Close();
+			return value;
+		}
 	}
 }

@@ -50,11 +50,17 @@ namespace SmartRssPPC.Tests
 			{
 				Form box = MessageBox();
 				Answered.Add(box);
+				Messages.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
 				foreach (Control control in box.Controls)
 					if (control is Button && control.Text == button)
 						((Button)control).PerformClick();
 			});
 		}
+
+		/// <summary>
+		/// The texts of the message boxes answered so far.
+		/// </summary>
+		public static readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
 
 		private static readonly System.Collections.Generic.List<Form> Answered = new System.Collections.Generic.List<Form>();
 
