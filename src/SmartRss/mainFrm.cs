@@ -720,11 +720,11 @@ namespace SmartRss
             {
                 Rss20Item theItem = (Rss20Item)cView.Items[index].Tag;
                 PodcastShow show = _showManager.FindShowByRssItem(theItem);
-                // An item with a podcast enclosure is offered for download. Otherwise play and
-                // delete depend on a show known to the show manager.
-                if (ShowManager.HasPodcast(theItem))
+                // An item whose podcast the show manager does not know yet is offered for
+                // download. Otherwise play and delete depend on the state of its show.
+                if (show == null)
                 {
-                    this.contextMnuDownloadPodcast.Enabled = true;
+                    this.contextMnuDownloadPodcast.Enabled = ShowManager.HasPodcast(theItem);
                 }
                 else
                 {

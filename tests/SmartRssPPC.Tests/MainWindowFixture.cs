@@ -82,6 +82,7 @@ namespace SmartRssPPC.Tests
 		public void Dispose()
 		{
 			_watchdog.Dispose();
+			Ui.Reset();
 			if (Main != null && !Main.IsDisposed)
 			{
 				Main.Close();

@@ -20,6 +20,7 @@ namespace SmartRssPPC.Tests
 
 		public void Dispose()
 		{
+			Ui.Reset();
 			_web.Dispose();
 		}
 

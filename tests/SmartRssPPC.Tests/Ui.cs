@@ -17,6 +17,7 @@ namespace SmartRssPPC.Tests
 		public static void When(Func<bool> condition, Action action)
 		{
 			Timer timer = new Timer();
+			Timers.Add(timer);
 			timer.Interval = 100;
 			DateTime giveUp = DateTime.Now.AddSeconds(60);
 			timer.Tick += delegate
@@ -34,6 +35,18 @@ namespace SmartRssPPC.Tests
 				}
 			};
 			timer.Start();
+		}
+
+		private static readonly System.Collections.Generic.List<Timer> Timers = new System.Collections.Generic.List<Timer>();
+
+		/// <summary>
+		/// Stops what a test left waiting, so it cannot act in the next test.
+		/// </summary>
+		public static void Reset()
+		{
+			foreach (Timer timer in Timers)
+				timer.Stop();
+			Timers.Clear();
 		}
 
 		public static void OnShown<T>(Action<T> action) where T : Form

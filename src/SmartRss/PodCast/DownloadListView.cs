@@ -215,7 +215,6 @@ namespace SmartRss.PodCast {
 			Rectangle rect = new Rectangle(bounds.Left + 3 - this.HScrollBar.Value, bounds.Top + 3, img.Width, img.Height);
 
 			e.Graphics.DrawImage(img, rect, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, ia);
-			img.Dispose();
 
 			string content = show.Title;
 			if (e.State != MilaRa.Windows.Forms.DrawItemState.Selected) {

@@ -1,0 +1,174 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using SmartRss;
+using SmartRss.PodCast;
+using Xunit;
+
+namespace SmartRssPPC.Tests
+{
+	public class PodcastTests : MainWindowFixture
+	{
+		private static readonly DateTime Day = new DateTime(2026, 12, 10, 8, 0, 0, DateTimeKind.Utc);
+
+		private ShowManager Shows
+		{
+			get { return Ui.Get<ShowManager>(Main, "_showManager"); }
+		}
+
+		private SmartRssConfig MainConfig
+		{
+			get { return Ui.Get<SmartRssConfig>(Main, "_theConfig"); }
+		}
+
+		private static void WaitFor(Func<bool> condition)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!condition() && watch.ElapsedMilliseconds < 20000)
+			{
+				Application.DoEvents();
+				Thread.Sleep(50);
+			}
+			Assert.True(condition());
+		}
+
+		private int ScanCount(string menuItem)
+		{
+			int count = -1;
+			Ui.OnShown<DownloadList>(delegate(DownloadList dlg)
+			{
+				count = Ui.Get<DownloadListView>(dlg, "_downloadListView").Items.Count;
+				Ui.Click(dlg, "menuItemDone");
+			});
+			Ui.Click(Main, menuItem);
+			return count;
+		}
+
+		[Fact]
+		public void ScanFindsTheShowsOfAllChannelsTheChannelAndTheCategory()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day, Web.Url("a1.mp3")), TestWeb.Item("a2", Day))), "One",
+				Web.Put("b.xml", TestWeb.Rss("Beta", TestWeb.Item("b1", Day, Web.Url("b1.mp3")), TestWeb.Item("b2", Day, Web.Url("b2.mp3")))), "Two");
+			Start();
+
+			Assert.Equal(3, ScanCount("mnuPodcastsAll"));
+			Assert.Equal(1, ScanCount("mnuPodcastsSelected"));
+			Assert.Equal(1, ScanCount("mnuPodcastsSelectedCat"));
+		}
+
+		[Fact]
+		public void DownloadPlayAndDeleteTheSelectedItemsPodcast()
+		{
+			Web.Put("show.mp3", new string('x', 30000));
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day, Web.Url("show.mp3")))), "One");
+			string played = Path.Combine(Web.Root, "played.txt");
+			string player = Path.Combine(Web.Root, "player.sh");
+			File.WriteAllText(player, "#!/bin/sh\necho \"$1\" > " + played + "\n");
+			Process.Start("chmod", "+x " + player).WaitForExit();
+			Start();
+			ContextMenu context = Ui.Get<ContextMenu>(Main, "contextMnuChannel");
+			Ui.Call(Main, "contextMnuChannel_Popup", context, EventArgs.Empty);
+			Assert.True(Ui.Get<MenuItem>(Main, "contextMnuDownloadPodcast").Enabled);
+			Assert.False(Ui.Get<MenuItem>(Main, "contextMnuPlayPodcast").Enabled);
+
+			Ui.Click(Main, "contextMnuDownloadPodcast");
+			PodcastShow show = Shows.FindShowByRssItem((Rss20Item)ItemList.Items[0].Tag);
+			WaitFor(delegate { return show.State == PodcastShowState.Completed; });
+			string file = Path.Combine(MainConfig.DataPath, "Media/show.mp3");
+			Assert.Equal(30000, new FileInfo(file).Length);
+
+			Ui.Call(Main, "contextMnuChannel_Popup", context, EventArgs.Empty);
+			Assert.False(Ui.Get<MenuItem>(Main, "contextMnuDownloadPodcast").Enabled);
+			Assert.True(Ui.Get<MenuItem>(Main, "contextMnuPlayPodcast").Enabled);
+			Assert.True(Ui.Get<MenuItem>(Main, "contextMnuDeletePodcast").Enabled);
+
+			MainConfig.UsePlayer = true;
+			MainConfig.PlayerName = player;
+			Ui.Click(Main, "contextMnuPlayPodcast");
+			WaitFor(delegate { return File.Exists(played); });
+			Assert.Equal(file, File.ReadAllText(played).Trim());
+
+			Ui.Click(Main, "contextMnuDeletePodcast");
+			Assert.False(File.Exists(file));
+			Ui.Call(Main, "SetupPodcastMenu");
+			Assert.False(Ui.Get<MenuItem>(Main, "mnuItemPlay").Enabled);
+			Assert.True(Ui.Get<MenuItem>(Main, "mnuItemDownload").Enabled);
+		}
+
+		[Fact]
+		public void TheDownloadListStopsStartsAndDeletesJobs()
+		{
+			Web.Put("big.mp3", new string('x', 3000000));
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day, Web.Url("big.mp3")))), "One");
+			Start();
+			Ui.Click(Main, "mnuItemDownload");
+			PodcastShow show = Shows.Shows[0];
+			WaitFor(delegate { return show.DownloadedLength > 0; });
+
+			Ui.OnShown<DownloadList>(delegate(DownloadList dlg)
+			{
+				DownloadListView view = Ui.Get<DownloadListView>(dlg, "_downloadListView");
+				Assert.Equal(1, view.Items.Count);
+				Assert.Same(show, view.Items[0].Tag);
+				Ui.Click(dlg, "mnuStopSelected");
+				WaitFor(delegate { return show.State == PodcastShowState.Stopped; });
+				long stoppedAt = show.DownloadedLength;
+				Assert.True(stoppedAt < 3000000);
+
+				// Start resumes where the file stopped.
+				Ui.Click(dlg, "mnuStartSelected");
+				WaitFor(delegate { return show.State == PodcastShowState.Completed; });
+				Assert.Equal(3000000, new FileInfo(MainConfig.PodcastDataPath + "/big.mp3").Length);
+
+				Ui.Click(dlg, "mnuDeletePodcastFile");
+				Assert.Equal(0, view.Items.Count);
+				Ui.Click(dlg, "menuItemDone");
+			});
+			Ui.Click(Main, "mnuPodcastDownload");
+
+			Assert.Equal(0, Shows.Shows.Count);
+			Assert.False(File.Exists(MainConfig.PodcastDataPath + "/big.mp3"));
+		}
+
+		[Fact]
+		public void PodcastSettingsEditTheOptionsAndPickThePlayer()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
+			Start();
+			Ui.OnShown<PodcastSetting>(delegate(PodcastSetting dlg)
+			{
+				Ui.Get<CheckBox>(dlg, "chkUsePlayer").Checked = true;
+				Ui.Get<ComboBox>(dlg, "comboMaxDownloads").SelectedItem = "3";
+				Ui.Get<TextBox>(dlg, "txtRetry").Text = "4";
+				Ui.OnShown<MilaRa.Windows.Forms.FileDialog>(delegate(MilaRa.Windows.Forms.FileDialog files)
+				{
+					OwnerDrawnListSelect(files, "SmartRssPPC.exe");
+					Ui.Click(files, "mnuSelect");
+				});
+				Ui.Call(dlg, "txtPlayerName_KeyPress", null, new KeyPressEventArgs((char)13));
+				Ui.Click(dlg, "mnuDone");
+			});
+			Ui.Answer("OK");
+
+			Ui.Click(Main, "mnuPodcastsSettings");
+
+			Assert.True(MainConfig.UsePlayer);
+			Assert.EndsWith("SmartRssPPC.exe", MainConfig.PlayerName);
+			Assert.Equal(3, MainConfig.MaxDownloadJob);
+			Assert.Equal(4, MainConfig.ReTryCount);
+		}
+
+		/// <summary>
+		/// Selects the file dialog's row of that name.
+		/// </summary>
+		private static void OwnerDrawnListSelect(MilaRa.Windows.Forms.FileDialog dialog, string name)
+		{
+			MilaRa.Windows.Forms.FileList list = Ui.Get<MilaRa.Windows.Forms.FileList>(dialog, "_fileList");
+			for (int i = 0; i < list.Items.Count; i++)
+				if (Path.GetFileName(((MilaRa.Windows.Forms.FileListItem)list.Items[i].Tag).FullPathName) == name)
+					list.SelectedIndex = i;
+		}
+	}
+}
