@@ -30,6 +30,7 @@ namespace SmartRssPPC.Tests
 				if (Directory.Exists(Path.Combine(Config.DataPath, dir)))
 					Directory.Delete(Path.Combine(Config.DataPath, dir), true);
 			SmartRssFile.MkDir(Config.SubDataPath);
+			TestData.NewShowManagerRun();
 		}
 
 		/// <summary>
@@ -85,8 +86,10 @@ namespace SmartRssPPC.Tests
 			Ui.Reset();
 			if (Main != null && !Main.IsDisposed)
 			{
+				SmartRss.PodCast.ShowManager shows = Ui.Get<SmartRss.PodCast.ShowManager>(Main, "_showManager");
 				Main.Close();
 				Main.Dispose();
+				TestData.EndShowManagerRun(shows);
 			}
 			Web.Dispose();
 		}

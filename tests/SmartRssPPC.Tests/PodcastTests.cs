@@ -75,7 +75,7 @@ namespace SmartRssPPC.Tests
 
 			Ui.Click(Main, "contextMnuDownloadPodcast");
 			PodcastShow show = Shows.FindShowByRssItem((Rss20Item)ItemList.Items[0].Tag);
-			WaitFor(delegate { return show.State == PodcastShowState.Completed; });
+			WaitFor(delegate { return show.State == PodcastShowState.Completed && Shows.DownloadJobCnt == 0; });
 			string file = Path.Combine(MainConfig.DataPath, "Media/show.mp3");
 			Assert.Equal(30000, new FileInfo(file).Length);
 
@@ -119,7 +119,7 @@ namespace SmartRssPPC.Tests
 
 				// Start resumes where the file stopped.
 				Ui.Click(dlg, "mnuStartSelected");
-				WaitFor(delegate { return show.State == PodcastShowState.Completed; });
+				WaitFor(delegate { return show.State == PodcastShowState.Completed && Shows.DownloadJobCnt == 0; });
 				Assert.Equal(3000000, new FileInfo(MainConfig.PodcastDataPath + "/big.mp3").Length);
 
 				Ui.Click(dlg, "mnuDeletePodcastFile");

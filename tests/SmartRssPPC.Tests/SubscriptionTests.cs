@@ -67,7 +67,7 @@ namespace SmartRssPPC.Tests
 			Assert.False(feeds.RetrieveChannel(link));
 			Assert.Equal(4, link.NewItemCount);
 			Assert.True(SmartRssFile.FileToChannel(link.ChannelFileName, _config).Items[0].IsRead);
-			shows.PauseAllJobs(true);
+			TestData.EndShowManagerRun(shows);
 		}
 
 		[Fact]

@@ -20,6 +20,31 @@ namespace SmartRssPPC.Tests
 			return config;
 		}
 
+		/// <summary>
+		/// Lets the next podcast download take the current show manager, as in a new run of the
+		/// program: a download keeps the first manager it meets for all later ones.
+		/// </summary>
+		public static void NewShowManagerRun()
+		{
+			typeof(SmartRss.PodCast.ShowManager.ShowFetcher)
+				.GetField("_showManager", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+				.SetValue(null, null);
+		}
+
+		/// <summary>
+		/// Stops the manager's watcher and waits until it has ended and no download runs any
+		/// more, as when the program exits.
+		/// </summary>
+		public static void EndShowManagerRun(SmartRss.PodCast.ShowManager shows)
+		{
+			shows.PauseAllJobs(true);
+			System.Reflection.FieldInfo timer = typeof(SmartRss.PodCast.ShowManager)
+				.GetField("_timer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+			while ((shows.DownloadJobCnt > 0 || timer.GetValue(shows) != null) && watch.ElapsedMilliseconds < 20000)
+				System.Threading.Thread.Sleep(20);
+		}
+
 		public static Rss20Item Item(string guid, string description, DateTime pubDate)
 		{
 			Rss20Item item = new Rss20Item();

@@ -17,6 +17,7 @@ namespace SmartRssPPC.Tests
 		public readonly int Port;
 		private WebStandIn _server;
 		private IWebProxy _oldProxy;
+		private bool _isProxy;
 
 		public TestWeb()
 		{
@@ -56,12 +57,13 @@ namespace SmartRssPPC.Tests
 		public void UseAsProxy()
 		{
 			_oldProxy = WebRequest.DefaultWebProxy;
+			_isProxy = true;
 			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Port);
 		}
 
 		public void Dispose()
 		{
-			if (_oldProxy != null)
+			if (_isProxy)
 				WebRequest.DefaultWebProxy = _oldProxy;
 			_server.Stop();
 		}

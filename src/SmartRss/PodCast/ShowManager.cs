@@ -54,12 +54,13 @@ namespace SmartRss.PodCast
 			}
 
 			_watchingEvent = new AutoResetEvent(false);  //signaling event
-			this.StartWatchingLoop();  //Manage Shows 
 
 			//create a timer for watching thread wake up.
 			TimerCallback timerCallback = new TimerCallback(this.WakeupWatchingThread);
-			// The timer is created disarmed; WatchLoop arms or disarms it after each pass.
+			// The timer is created disarmed, before the watcher starts; WatchLoop arms or disarms
+			// it after each pass.
 			_timer = new System.Threading.Timer(timerCallback, null, Timeout.Infinite, _timerPeriod);
+			this.StartWatchingLoop();  //Manage Shows 
 		}
 		#endregion
 		#region "Fields"
@@ -288,6 +289,9 @@ namespace SmartRss.PodCast
 			public ShowFetcher(PodcastShow show, ShowManager showManager)
 			{
 				_show = show;
+				// Taken at once, so a watcher pass that runs before this thread does cannot start
+				// the same show a second time.
+				_show.State = PodcastShowState.Downloading;
 				if (_showManager == null) _showManager = showManager;
 			}
 
