@@ -48,6 +48,11 @@ namespace SmartRssPPC.Tests
 			Assert.Equal("b1", ((Rss20Item)ItemList.Items[0].Tag).Guid);
 			Ui.Call(Main, "OnKeyDown", new KeyEventArgs(Keys.Right));
 			Assert.Equal(1, ItemList.SelectedIndex);
+			ToolBar toolBar = Ui.Get<ToolBar>(Main, "mainToolBar");
+			Ui.Call(Main, "mainToolBar_ButtonClick", toolBar, new ToolBarButtonClickEventArgs(Ui.Get<ToolBarButton>(Main, "tbBtnUp")));
+			Assert.Equal(0, ItemList.SelectedIndex);
+			Ui.Call(Main, "mainToolBar_ButtonClick", toolBar, new ToolBarButtonClickEventArgs(Ui.Get<ToolBarButton>(Main, "tbBtnDown")));
+			Assert.Equal(1, ItemList.SelectedIndex);
 
 			// With "New articles only", a channel with nothing new leaves the tree.
 			Ui.Call(Main, "MarkSelectedChannelAsRead");
@@ -109,6 +114,13 @@ namespace SmartRssPPC.Tests
 			Ui.CloseRetrieveWhenDone();
 			Ui.Click(Main, "mnuGetNewsCat");
 			Assert.Equal(3, Feeds[0].NewItemCount);
+			Assert.Equal(1, Feeds[1].NewItemCount);
+
+			// The toolbar's drop-down gets news for the selected node, here the channel.
+			Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a4", Day.AddDays(3))));
+			Ui.CloseRetrieveWhenDone();
+			Ui.Click(Main, "contextNewsGetChannel");
+			Assert.Equal(4, Feeds[0].NewItemCount);
 			Assert.Equal(1, Feeds[1].NewItemCount);
 
 			Ui.CloseRetrieveWhenDone();
