@@ -133,6 +133,34 @@ namespace SmartRssPPC.Tests
 		}
 
 		[Fact]
+		public void TheDownloadListDrawsADownloadFromItsFirstBytes()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
+			Start();
+			PodcastShow show = new PodcastShow();
+			show.Title = "Just started";
+			show.Url = Web.Url("long.mp3");
+			show.Length = 30000000;
+			show.DownloadedLength = 1024;
+			show.State = PodcastShowState.Downloading;
+			Shows.Shows.Add(show);
+			Exception painting = null;
+			System.Threading.ThreadExceptionEventHandler failed = delegate(object sender, System.Threading.ThreadExceptionEventArgs e) { painting = e.Exception; };
+			Application.ThreadException += failed;
+			Ui.OnShown<DownloadList>(delegate(DownloadList dlg)
+			{
+				Ui.Get<DownloadListView>(dlg, "_downloadListView").Refresh();
+				Ui.Click(dlg, "menuItemDone");
+			});
+
+			Ui.Click(Main, "mnuPodcastDownload");
+
+			Application.ThreadException -= failed;
+			Shows.Shows.RemoveAt(0);
+			Assert.Null(painting);
+		}
+
+		[Fact]
 		public void PodcastSettingsEditTheOptionsAndPickThePlayer()
 		{
 			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");

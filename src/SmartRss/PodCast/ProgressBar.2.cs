@@ -48,15 +48,16 @@ namespace SmartRss.PodCast {
 			int vPixelPosition;
 			
 			// Between the two clamps the fill width scales linearly, e.g. position 250 of maximum
-			// 1000 on a 200-pixel bar gives 250 * 200 / 1000 = 50. The product is computed as a
-			// long, and the division runs only when 0 < position < maximum, so the maximum is
-			// positive there.
+			// 1000 on a 200-pixel bar gives 250 * 200 / 1000 = 50. It is rounded up, so the first
+			// bytes fill one pixel: the gradient brush cannot be zero wide. The product is
+			// computed as a long, and the division runs only when 0 < position < maximum, so the
+			// maximum is positive there.
 			if(p_Position <= 0)
 				vPixelPosition = _bounds.Left;
 			else if(p_Position >= _maximum)
 				vPixelPosition = _bounds.Left + _bounds.Width - 2;
 			else
-				vPixelPosition =(int) (p_Position * _bounds.Width / _maximum);
+				vPixelPosition =(int) ((p_Position * _bounds.Width + _maximum - 1) / _maximum);
 			
 			_graphics.FillRectangle(new SolidBrush(_backColor), new Rectangle(_bounds.Left , _bounds.Top, _bounds.Width , _bounds.Height));
 			_graphics.DrawRectangle(new Pen(_foreColor), new Rectangle(_bounds.Left , _bounds.Top, _bounds.Width , _bounds.Height));
