@@ -15,3 +15,34 @@ namespace SmartRssPPC.Tests
 		}
 	}
 }
+
+namespace SmartRssPPC.Tests
+{
+	public class VersionCheckTests
+	{
+		[Fact]
+		public void TheTimedCheckTellsOfANewerVersionOnceAWeek()
+		{
+			using (TestWeb web = new TestWeb())
+			{
+				web.PutHost("www.updates.example", "versions/smartrssPPCWM5.txt", "2.0.0");
+				web.UseAsProxy();
+				SmartRssConfig config = new SmartRssConfig();
+				VersionChecker checker = new VersionChecker(config);
+				int before = Ui.Messages.Count;
+				Ui.Answer("OK");
+
+				checker.TimedVersionCheckProc();
+
+				Assert.Equal(before + 1, Ui.Messages.Count);
+				Assert.Contains("Current: v2.0.0", Ui.Messages[before]);
+				Assert.True((DateTime.Now - DateTime.Parse(config.LastVersionCheckDate)).TotalMinutes < 1);
+
+				// Within the week the check asks nothing.
+				checker.TimedVersionCheckProc();
+				Assert.Equal(before + 1, Ui.Messages.Count);
+				Ui.Reset();
+			}
+		}
+	}
+}
