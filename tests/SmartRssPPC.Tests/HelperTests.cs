@@ -39,6 +39,7 @@ namespace SmartRssPPC.Tests
 				Assert.True((DateTime.Now - DateTime.Parse(config.LastVersionCheckDate)).TotalMinutes < 1);
 
 				// Within the week the check asks nothing.
+				Ui.Answer("OK");
 				checker.TimedVersionCheckProc();
 				Assert.Equal(before + 1, Ui.Messages.Count);
 				Ui.Reset();
