@@ -34,10 +34,10 @@ namespace SmartRss
 			_menuView.Font = this.Font;
 			_menuView.Bounds = this.ClientRectangle;
 			_menuView.AddMenuItems(new string[] {
-				GetText("FormAddWizard_add", "Add by address"),
-				GetText("FormAddWizard_importFile", "Import Opml file"),
-				GetText("FormAddWizard_importWeb", "Import Opml from the web"),
-				GetText("FormAddWizard_bloglines", "Bloglines subscriptions") });
+				Helper.GetText("FormAddWizard_add", "Add by address"),
+				Helper.GetText("FormAddWizard_importFile", "Import Opml file"),
+				Helper.GetText("FormAddWizard_importWeb", "Import Opml from the web"),
+				Helper.GetText("FormAddWizard_bloglines", "Bloglines subscriptions") });
 			_menuView.SelectedIndex = 0;
 			_menuView.DoubleClick += new EventHandler(this.mnuSelect_Click);
 			_menuView.KeyDown += new KeyEventHandler(this._menuView_KeyDown);
@@ -102,19 +102,12 @@ namespace SmartRss
 			{
 				// The address BloglinesServices reads the subscription list from.
 				OpmlBrowser theDlg = new OpmlBrowser(_feeds2, _config, "http://rpc.bloglines.com/listsubs", true);
-				theDlg.IntroText = GetText("FormAddWizard_bloglinesIntro", "Log in with your Bloglines account to import its subscriptions.");
+				theDlg.IntroText = Helper.GetText("FormAddWizard_bloglinesIntro", "Log in with your Bloglines account to import its subscriptions.");
 				theDlg.ShowDialog();
 				_dirty = theDlg.Dirty;
 				theDlg.Dispose();
 			}
 			Close();
-		}
-
-		private static string GetText(string key, string text)
-		{
-			try { text = ResourceManager.Instance.GetString(key); }
-			catch { }
-			return text;
 		}
 	}
 }

@@ -155,9 +155,7 @@ namespace SmartRss
 
 		private void Refuse(TextBox box, string msgKey, string msg)
 		{
-			try { msg = ResourceManager.Instance.GetString(msgKey); }
-			catch { }
-			Helper.ErrorMsg(msg, Helper.GetProductName());
+			Helper.ErrorMsg(Helper.GetText(msgKey, msg), Helper.GetProductName());
 			box.Focus();
 		}
 

@@ -21,6 +21,20 @@ namespace SmartRss
         {
         }
 
+        /// <summary>
+        /// The localized text of the key, or the given English text when there is none.
+        /// </summary>
+        public static string GetText(string key, string text)
+        {
+            try
+            {
+                text = CF.Localization.ResourceManager.Instance.GetString(key);
+            }
+            catch { }
+
+            return text;
+        }
+
         public static string GetProductName()
         {
             string name = "SmartRss";

@@ -106,9 +106,7 @@ namespace SmartRss
 			this.ClientSize = new Size(240, 268);
 			this.Menu = this.mainMenu1;
 			this.Name = "RetrieveFeeds";
-			this.Text = "Retrieving news...";
-			try { this.Text = ResourceManager.Instance.GetString("mainFrm_msgRetrieving"); }
-			catch { }
+			this.Text = Helper.GetText("mainFrm_msgRetrieving", "Retrieving news...");
 			this.Load += new EventHandler(this.RetrieveFeeds_Load);
 		}
 
@@ -151,7 +149,7 @@ namespace SmartRss
 			{
 				ChannelRetrieveStatus status = (ChannelRetrieveStatus)_view.Items[i].Tag;
 				status.State = RetrieveState.Retrieving;
-				status.Message = GetText("RetrieveFeeds_msgRetrieving", "Retrieving...");
+				status.Message = Helper.GetText("RetrieveFeeds_msgRetrieving", "Retrieving...");
 				this.Invoke(new EventHandler(InvokeRefresh));
 
 				ChannelLink link = _links[i];
@@ -169,7 +167,7 @@ namespace SmartRss
 					}
 					status.Title = link.Title;
 					status.State = RetrieveState.Succeed;
-					status.Message = GetText("RetrieveFeeds_msgSucceed", "Done.");
+					status.Message = Helper.GetText("RetrieveFeeds_msgSucceed", "Done.");
 				}
 				catch (Exception exc)
 				{
@@ -199,15 +197,8 @@ namespace SmartRss
 				Close();
 				return;
 			}
-			mnuDone.Text = GetText("RetrieveFeeds_mnuDone", "Done");
+			mnuDone.Text = Helper.GetText("RetrieveFeeds_mnuDone", "Done");
 			_view.Refresh();
-		}
-
-		private static string GetText(string key, string text)
-		{
-			try { text = ResourceManager.Instance.GetString(key); }
-			catch { }
-			return text;
 		}
 	}
 }
