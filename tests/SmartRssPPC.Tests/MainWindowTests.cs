@@ -281,6 +281,35 @@ namespace SmartRssPPC.Tests
 		}
 
 		[Fact]
+		public void ANewDataFolderTakesTheDataFiles()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
+			Start();
+			File.WriteAllText(Config.PodcastDataPath + "/show.mp3", "show");
+			string folder = TestData.NewConfig().DataPath + "/moved";
+			Directory.CreateDirectory(folder);
+			Ui.OnShown<FrmSettings>(delegate(FrmSettings dlg)
+			{
+				Ui.Get<TextBox>(dlg, "txtDataPath").Text = folder;
+				Ui.Click(dlg, "mnuDone");
+			});
+			Ui.Answer("OK");
+
+			Ui.Click(Main, "mnuOtherSettings");
+
+			SmartRssConfig config = Ui.Get<SmartRssConfig>(Main, "_theConfig");
+			Assert.Equal(folder, config.DataPath);
+			Assert.True(File.Exists(folder + "/SmartRss.xml"));
+			Assert.True(File.Exists(folder + "/Media/show.mp3"));
+			Assert.False(File.Exists(Config.DataFilePathAndName));
+			Assert.False(Directory.Exists(Config.SubDataPath));
+			Assert.Equal(1, SmartRssFile.FileToChannel(Feeds[0].ChannelFileName, config).Items.Count);
+			Ui.Call(Main, "OnKeyDown", new KeyEventArgs(Keys.Return));
+			Assert.Equal(0, Feeds[0].NewItemCount);
+			Assert.True(SmartRssFile.FileToChannel(Feeds[0].ChannelFileName, config).Items[0].IsRead);
+		}
+
+		[Fact]
 		public void SchedulesRetrieveInTheBackgroundUntilTheWindowCloses()
 		{
 			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
