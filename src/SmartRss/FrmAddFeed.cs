@@ -197,6 +197,8 @@ namespace SmartRss
                     return;
                 }
                 urlStr = txtUrl.Text;
+                // The edited channel takes the address, so retrieval updates it in place.
+                if (Action == "edit") _oldFeeds2[EditChannelIndex].ChannelUrl = urlStr;
                 ChannelLink channelLink = new ChannelLink();
                 channelLink.ChannelUrl = urlStr;
                 // Until retrieval supplies a real title, the address doubles as the title.

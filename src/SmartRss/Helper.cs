@@ -362,7 +362,7 @@ namespace SmartRss
             xmlStr.Append("<title>" + HttpUtility.HtmlEncode(channelLink.Title) + "</title>");
             xmlStr.Append("<channelFileName>" + channelLink.ChannelFileName + "</channelFileName>");
             xmlStr.Append("<channelUrl>" + HttpUtility.UrlEncode(channelLink.ChannelUrl) + "</channelUrl>");
-            xmlStr.Append("<category>" + channelLink.Category + "</category>");
+            xmlStr.Append("<category>" + HttpUtility.HtmlEncode(channelLink.Category) + "</category>");
             xmlStr.Append("<newItemCount>" + channelLink.NewItemCount.ToString() + "</newItemCount>");
             xmlStr.Append("<totalItemCount>" + channelLink.TotalItemCount.ToString() + "</totalItemCount>");
             xmlStr.Append("<podcastShowCount>" + channelLink.PodcastShowCount.ToString() + "</podcastShowCount>");
@@ -378,8 +378,8 @@ namespace SmartRss
             xmlStr.Append("<outline ");
             xmlStr.Append("title=\"" + HttpUtility.HtmlEncode(channelLink.Title) + "\" ");
 
-            xmlStr.Append("type=\"rss\" category=\"" + channelLink.Category + "\" ");
-            xmlStr.Append("xmlUrl=\"" + channelLink.ChannelUrl + "\" />");
+            xmlStr.Append("type=\"rss\" category=\"" + HttpUtility.HtmlEncode(channelLink.Category) + "\" ");
+            xmlStr.Append("xmlUrl=\"" + HttpUtility.HtmlEncode(channelLink.ChannelUrl) + "\" />");
 
             return xmlStr.ToString();
         }

@@ -1968,6 +1968,7 @@ namespace SmartRss
                 currentChannelIndex = theDlg.LastChannelIndexLookedAt;
                 currentCategory = feeds2[currentChannelIndex].Category;
             }
+            theDlg.Dispose();
             ReloadTreeViewAndCView(true);
         }
 

@@ -131,27 +131,33 @@ namespace SmartRssPPC.Tests
 		}
 
 		[Fact]
-		public void AddChannelByAddressThroughTheWizard()
+		public void AddTheFirstAndASecondChannelByAddressThroughTheWizard()
 		{
-			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
-			string b = Web.Put("b.xml", TestWeb.Rss("Beta", TestWeb.Item("b1", Day), TestWeb.Item("b2", Day)));
+			Ui.Answer("No");
 			Start();
-			Ui.OnShown<FormAddWizard>(delegate(FormAddWizard wizard) { Ui.Click(wizard, "mnuSelect"); });
-			Ui.OnShown<FrmAddFeed>(delegate(FrmAddFeed dlg)
-			{
-				dlg.Url = b;
-				Ui.Click(dlg, "menuItemGo");
-			});
-			Ui.CloseRetrieveWhenDone();
-
-			Ui.Click(Main, "feeds_new");
+			Assert.Equal(0, Feeds.Count);
+			AddChannel(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))));
+			string b = Web.Put("b.xml", TestWeb.Rss("Beta", TestWeb.Item("b1", Day), TestWeb.Item("b2", Day)));
+			AddChannel(b);
 
 			Assert.Equal(2, Feeds.Count);
 			Assert.Equal("Beta", Feeds[1].Title);
 			Assert.Equal(b, Feeds[1].ChannelUrl);
-			Assert.Equal(2, Tree.Nodes.Count);
-			Assert.Equal("(2) Un-Categorized", Tree.Nodes[1].Text);
+			Assert.Equal(1, Tree.Nodes.Count);
+			Assert.Equal("(3) Un-Categorized", Tree.Nodes[0].Text);
 			Assert.Null(Ui.Find<FormAddWizard>());
+		}
+
+		private void AddChannel(string url)
+		{
+			Ui.OnShown<FormAddWizard>(delegate(FormAddWizard wizard) { Ui.Click(wizard, "mnuSelect"); });
+			Ui.OnShown<FrmAddFeed>(delegate(FrmAddFeed dlg)
+			{
+				dlg.Url = url;
+				Ui.Click(dlg, "menuItemGo");
+			});
+			Ui.CloseRetrieveWhenDone();
+			Ui.Click(Main, "feeds_new");
 		}
 
 		[Fact]
@@ -173,6 +179,20 @@ namespace SmartRssPPC.Tests
 			Ui.Click(Main, "Feeds_Edit");
 			Assert.Equal(3, Feeds.Count);
 			Assert.Equal(2, Feeds[0].NewItemCount);
+
+			// Edit with a new address moves the channel there, in its category and place.
+			string moved = Web.Put("a2.xml", TestWeb.Rss("Alpha", TestWeb.Item("a3", Day.AddDays(1))));
+			Ui.OnShown<FrmAddFeed>(delegate(FrmAddFeed dlg)
+			{
+				dlg.Url = moved;
+				Ui.Click(dlg, "menuItemGo");
+			});
+			Ui.CloseRetrieveWhenDone();
+			Ui.Click(Main, "Feeds_Edit");
+			Assert.Equal(3, Feeds.Count);
+			Assert.Equal(moved, Feeds[0].ChannelUrl);
+			Assert.Equal("One", Feeds[0].Category);
+			Assert.Equal(3, Feeds[0].NewItemCount);
 
 			Ui.Click(Main, "Feeds_AllRead");
 			Assert.Equal(0, Feeds[0].NewItemCount);
@@ -201,14 +221,17 @@ namespace SmartRssPPC.Tests
 			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One",
 				Web.Put("b.xml", TestWeb.Rss("Beta", TestWeb.Item("b1", Day))), "One");
 			Start();
+			FrmCatAssignChannel shown = null;
 			Ui.OnShown<FrmCatAssignChannel>(delegate(FrmCatAssignChannel dlg)
 			{
+				shown = dlg;
 				Ui.Get<TextBox>(dlg, "txtCatName").Text = " Tech ";
 				Ui.Click(dlg, "menuItemAssign");
 				Ui.Click(dlg, "menuItemDone");
 			});
 			Ui.Click(Main, "mnuCategory");
 
+			Assert.True(shown.IsDisposed);
 			Assert.Equal("Tech", Feeds[0].Category);
 			Assert.Equal(new[] { "(1) Tech", "(1) One" }, new[] { Tree.Nodes[0].Text, Tree.Nodes[1].Text });
 			Feeds.FromFile();

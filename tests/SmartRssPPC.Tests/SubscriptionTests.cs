@@ -114,21 +114,27 @@ namespace SmartRssPPC.Tests
 		}
 
 		[Fact]
-		public void ExportedOpmlReadsBackAsTheSameLinks()
+		public void ExportedOpmlAndTheStoredListReadBackAsTheSameLinks()
 		{
-			Retrieve(Link(_web.Put("a.xml", TestWeb.Rss("Alpha &amp; Co", TestWeb.Item("a1", Day))), "One"),
+			Retrieve(Link(_web.Put("a.xml", TestWeb.Rss("Alpha &amp; Co", TestWeb.Item("a1", Day))) + "?x=1&y=2", "R&D"),
 				Link(_web.Put("b.xml", TestWeb.Rss("Beta", TestWeb.Item("b1", Day))), null));
 
 			_feeds.ToOpmlFile();
 			ChannelLinkCollection links = new OpmlReader(_config.DataPath + "\\SmartRss.opml").Read();
+			Feeds2 stored = new Feeds2(_config, null);
+			stored.FromFile();
 
 			Assert.Equal(2, links.Count);
+			Assert.Equal(2, stored.Count);
 			for (int i = 0; i < 2; i++)
 			{
 				Assert.Equal(_feeds[i].Title, links[i].Title);
 				Assert.Equal(_feeds[i].ChannelUrl, links[i].ChannelUrl);
 				Assert.Equal(_feeds[i].Category, links[i].Category);
+				Assert.Equal(_feeds[i].ChannelUrl, stored[i].ChannelUrl);
+				Assert.Equal(_feeds[i].Category, stored[i].Category);
 			}
+			Assert.Equal("R&D", stored[0].Category);
 		}
 
 		[Fact]

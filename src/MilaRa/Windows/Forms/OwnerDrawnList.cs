@@ -337,11 +337,12 @@ namespace MilaRa.Windows.Forms
 
 			// Scrolls only as far as needed: an index above the view becomes the top row and one
 			// below it becomes the bottom row. With a value of 2, a page of 4 and index 8, the
-			// value becomes 8-4+1 = 5, which shows items 5 to 8.
+			// value becomes 8-4+1 = 5, which shows items 5 to 8. A list last painted empty has no
+			// page yet (DrawCount 0) and is left to its next paint.
 			if(index < vs.Value)
 				vs.Value = index;
 			
-			else if(index >= vs.Value + DrawCount)
+			else if(DrawCount > 0 && index >= vs.Value + DrawCount)
 				vs.Value = (index - DrawCount)+1;
 
 		}
