@@ -2,7 +2,8 @@
  * The subscription list: one ChannelLink per channel, kept in config.DataFilePathAndName as
  * channelLink elements. Categories are worked out from the links each time they are asked for, so
  * a reassignment shows at once. RetrieveChannel downloads one channel, merges its items into the
- * stored ones and saves them; RetrieveFeeds and the schedule timer both go through it.
+ * stored ones and saves them, queuing new podcasts when they download automatically; RetrieveFeeds
+ * and the schedule timer both go through it.
  */
 using System;
 using System.Collections;
@@ -272,6 +273,13 @@ namespace SmartRss
 			link.ChannelFileName = SmartRssFile.ChannelToFile(channel, fileName, _config);
 			link.Title = channel.Title;
 			SetCounts(link, channel);
+			// With automatic downloads on, the new items' podcasts are queued as the Download
+			// podcast menu queues them.
+			for (int i = 0; i < added.Count && _config.AutoDownloadPoadcasts; i++)
+			{
+				if (_showManager.CanShowBeDownloaded(ShowManager.CreateNewShowFromRssItem((Rss20Item)added[i])))
+					_showManager.AddShowToDownloadListFromRssItem((Rss20Item)added[i]);
+			}
 
 			StringBuilder html = new StringBuilder();
 			if (_config.PreFetchImages)

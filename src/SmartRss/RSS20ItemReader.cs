@@ -82,9 +82,9 @@ namespace SmartRss
 							string url = _reader.GetAttribute("url");
 							if(url == null) break;
                         
-							// A match past position 0 means the address was percent-encoded as a
-							// whole, so it is decoded once.
-							if(url.IndexOf("%3A%2F%2F") > 0) //for Blogger
+							// A match past position 0, in either case, means the address was
+							// percent-encoded as a whole, so it is decoded once.
+							if(url.IndexOf("%3A%2F%2F", StringComparison.OrdinalIgnoreCase) > 0) //for Blogger
 								url = HttpUtility.UrlDecode( url );
 
 							string type =  _reader.GetAttribute("type") != null? _reader.GetAttribute("type") : "unKnown";

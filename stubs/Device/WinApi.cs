@@ -1,6 +1,8 @@
 /*
  * Stand-in for the Windows Mobile device API the program calls. The clipboard, the free space of
- * the drive that holds a path and the launching of files do the real thing through the framework.
+ * the drive that holds a path and the launching of files do the real thing through the framework:
+ * a file is opened with this desktop's opener (xdg-open), a program is started with the file. As
+ * on the device, a launch that fails is reported (on standard error here) and does not throw.
  * There is no backlight to ask for its power state and no input panel to switch.
  */
 using System;
@@ -57,12 +59,24 @@ namespace SmartRss
 
 		public static void ShellExecFile(string file)
 		{
-			Process.Start(LocalPath(file));
+			Start("xdg-open", LocalPath(file), "Nothing could open " + LocalPath(file));
 		}
 
 		public static void ShellExecFile(string program, string file)
 		{
-			Process.Start(LocalPath(program), "\"" + LocalPath(file) + "\"");
+			Start(LocalPath(program), LocalPath(file), LocalPath(program) + " could not be started");
+		}
+
+		private static void Start(string program, string file, string failure)
+		{
+			try
+			{
+				Process.Start(program, "\"" + file + "\"");
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine(failure + ": " + e.Message);
+			}
 		}
 
 		/// <summary>

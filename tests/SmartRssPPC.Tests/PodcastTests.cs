@@ -79,12 +79,20 @@ namespace SmartRssPPC.Tests
 			string file = Path.Combine(MainConfig.DataPath, "Media/show.mp3");
 			Assert.Equal(30000, new FileInfo(file).Length);
 
+			// Reading the item saves its channel again; the item still finds its show.
+			Ui.Call(Main, "OnKeyDown", new KeyEventArgs(Keys.Return));
+			Ui.Call(Main, "NavBack");
+			Assert.Equal(Web.Url("show.mp3"), StoredChannel(0).Items[0].Enclosure.Url);
 			Ui.Call(Main, "contextMnuChannel_Popup", context, EventArgs.Empty);
 			Assert.False(Ui.Get<MenuItem>(Main, "contextMnuDownloadPodcast").Enabled);
 			Assert.True(Ui.Get<MenuItem>(Main, "contextMnuPlayPodcast").Enabled);
 			Assert.True(Ui.Get<MenuItem>(Main, "contextMnuDeletePodcast").Enabled);
 
+			// With no player set, or one that is missing, nothing plays and the program goes on.
+			Ui.Click(Main, "contextMnuPlayPodcast");
 			MainConfig.UsePlayer = true;
+			MainConfig.PlayerName = player + ".missing";
+			Ui.Click(Main, "contextMnuPlayPodcast");
 			MainConfig.PlayerName = player;
 			Ui.Click(Main, "contextMnuPlayPodcast");
 			WaitFor(delegate { return File.Exists(played); });
@@ -95,6 +103,34 @@ namespace SmartRssPPC.Tests
 			Ui.Call(Main, "SetupPodcastMenu");
 			Assert.False(Ui.Get<MenuItem>(Main, "mnuItemPlay").Enabled);
 			Assert.True(Ui.Get<MenuItem>(Main, "mnuItemDownload").Enabled);
+		}
+
+		[Fact]
+		public void GetNewsQueuesNewPodcastsWhenTheyDownloadAutomatically()
+		{
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
+			Start();
+			Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day), TestWeb.Item("a2", Day.AddDays(1), Web.Url("s2.mp3"))));
+			Ui.CloseRetrieveWhenDone();
+			Ui.Click(Main, "mnuSelectedChannels");
+			Assert.Equal(0, Shows.Shows.Count);
+
+			Ui.OnShown<PodcastSetting>(delegate(PodcastSetting dlg)
+			{
+				Ui.Get<CheckBox>(dlg, "chkAutoDownload").Checked = true;
+				Ui.Click(dlg, "mnuDone");
+			});
+			Ui.Answer("OK");
+			Ui.Click(Main, "mnuPodcastsSettings");
+			Web.Put("s3.mp3", "show");
+			Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a2", Day.AddDays(1), Web.Url("s2.mp3")), TestWeb.Item("a3", Day.AddDays(2), Web.Url("s3.mp3"))));
+			Ui.CloseRetrieveWhenDone();
+			Ui.Click(Main, "mnuSelectedChannels");
+
+			Assert.Equal(1, Shows.Shows.Count);
+			PodcastShow show = Shows.Shows[0];
+			Assert.Equal(Web.Url("s3.mp3"), show.Url);
+			WaitFor(delegate { return show.State == PodcastShowState.Completed && Shows.DownloadJobCnt == 0; });
 		}
 
 		[Fact]
@@ -116,6 +152,9 @@ namespace SmartRssPPC.Tests
 				WaitFor(delegate { return show.State == PodcastShowState.Stopped; });
 				long stoppedAt = show.DownloadedLength;
 				Assert.True(stoppedAt < 3000000);
+				Ui.Call(dlg, "SetupToolBar");
+				Assert.True(Ui.Get<ToolBarButton>(dlg, "tbBtnStart").Enabled);
+				Assert.True(Ui.Get<ToolBarButton>(dlg, "tbBtnDelete").Enabled);
 
 				// Start resumes where the file stopped.
 				Ui.Click(dlg, "mnuStartSelected");
@@ -170,6 +209,19 @@ namespace SmartRssPPC.Tests
 				Ui.Get<CheckBox>(dlg, "chkUsePlayer").Checked = true;
 				Ui.Get<ComboBox>(dlg, "comboMaxDownloads").SelectedItem = "3";
 				Ui.Get<TextBox>(dlg, "txtRetry").Text = "4";
+				// Up to the root, which has no way further up.
+				Ui.OnShown<MilaRa.Windows.Forms.FileDialog>(delegate(MilaRa.Windows.Forms.FileDialog files)
+				{
+					MilaRa.Windows.Forms.FileList list = Ui.Get<MilaRa.Windows.Forms.FileList>(files, "_fileList");
+					while (((MilaRa.Windows.Forms.FileListItem)list.Items[0].Tag).FileType == MilaRa.Windows.Forms.FileTypes.ParentDirectory)
+					{
+						list.SelectedIndex = 0;
+						Ui.Call(files, "_fileList_DoubleClick", null, EventArgs.Empty);
+					}
+					Assert.Equal("/", Ui.Get<string>(files, "_currentDir"));
+					Ui.Click(files, "mnuCancel");
+				});
+				Ui.Call(dlg, "txtPlayerName_KeyPress", null, new KeyPressEventArgs((char)13));
 				Ui.OnShown<MilaRa.Windows.Forms.FileDialog>(delegate(MilaRa.Windows.Forms.FileDialog files)
 				{
 					OwnerDrawnListSelect(files, "SmartRssPPC.exe");

@@ -68,8 +68,8 @@ namespace SmartRssPPC.Tests
 
 			string[] expected = {
 				// state: played, started, stopped, deleted
-				"Stopped:----", "Downloading:--s-", "Completed:p--d", "Waiting:--s-", "Paused:-ss-",
-				"Failed:-s-d", "UnKnown:-s-d", "Stopping:-s--", "Deleting:----" };
+				"Stopped:-s-d", "Downloading:--s-", "Completed:p--d", "Waiting:--s-", "Paused:-ss-",
+				"Failed:-s-d", "UnKnown:-s-d", "Stopping:----", "Deleting:----" };
 			foreach (string row in expected)
 			{
 				string[] parts = row.Split(':');

@@ -652,7 +652,7 @@ namespace SmartRss.PodCast
 		public bool CanDownloadJobBeStarted(PodcastShow pShow)
 		{
 			if(pShow == null) return false;
-			if(pShow.State == PodcastShowState.UnKnown || pShow.State == PodcastShowState.Stopping
+			if(pShow.State == PodcastShowState.UnKnown || pShow.State == PodcastShowState.Stopped
 				|| pShow.State == PodcastShowState.Paused || pShow.State == PodcastShowState.Failed)
 				return true;
 			return false;
@@ -692,7 +692,7 @@ namespace SmartRss.PodCast
 		{
 			if(pShow == null) return false;
 			if(pShow.State == PodcastShowState.Completed || pShow.State == PodcastShowState.Failed 
-				|| pShow.State == PodcastShowState.UnKnown)
+				|| pShow.State == PodcastShowState.UnKnown || pShow.State == PodcastShowState.Stopped)
 				return true;
 			return false;
 		}

@@ -295,7 +295,7 @@ namespace MilaRa.Windows.Forms
 			OwnerDrawnListItemCollection lst = new OwnerDrawnListItemCollection();
 
 			//do not load if it is the root directory
-			if ( CurrentDir != @"\" )
+			if ( CurrentDir != Path.GetPathRoot(CurrentDir) )
 			{
 				DirectoryInfo di = new DirectoryInfo(CurrentDir);
 				lst.Add(new OwnerDrawnListItem(new FileListItem(di.Parent.FullName, FileTypes.ParentDirectory)));
