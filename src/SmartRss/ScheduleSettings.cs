@@ -327,14 +327,13 @@ namespace SmartRss
         #region Event handlers
 
         /// <summary>
-        /// DialogResult is set before validation, and the form stays open if validation fails.
+        /// DialogResult is set after validation, and the form stays open if validation fails.
         /// </summary>
         private void mnuDone_Click(object sender, System.EventArgs e)
         {
-            DialogResult = DialogResult.OK;
-
             if (ValidateFields() == true)
             {
+                DialogResult = DialogResult.OK;
                 SetupSchedule();
                 Close();
             }
@@ -453,9 +452,9 @@ namespace SmartRss
         /// </summary>
         private bool ValidateFields()
         {
-            // Text that fails to parse leaves minutes at 0, which passes the check, so an empty
-            // minute box counts as 0 here. SetupSchedule parses it again without a catch.
-            int minutes = 0;
+            // Text that fails to parse leaves minutes at -1, so an empty minute box fails the
+            // range check before SetupSchedule parses it again without a catch.
+            int minutes = -1;
             try
             {
                 minutes = Int32.Parse(txtMinutes.Text.Trim());

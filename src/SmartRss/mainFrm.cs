@@ -522,6 +522,15 @@ namespace SmartRss
             _lastUrl = e.Url.AbsoluteUri;
         }
 
+        /// <summary>
+        /// The arrow keys are the browser's own keys, so they reach OnKeyDown through KeyPreview
+        /// instead of moving the focus to the next control.
+        /// </summary>
+        private void browser_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
+        {
+            e.IsInputKey = (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right);
+        }
+
         private void mnuOtherSettings_Click(object sender, EventArgs e)
         {
             this.showSettingDialog();
@@ -533,6 +542,8 @@ namespace SmartRss
             _theConfig.ForceVertical = mnuForceVertical.Checked;
             _theConfig.SaveConfigToFile();
             MessageBox.Show("SmartRss demo will not save any setting changes, default settings will be restored on next start up.", "SmartRss", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+            // Forget the laid-out width, so the controls are laid out again at this width.
+            savedWidth = 0;
             ReSizeControls();
         }
 
@@ -1057,6 +1068,7 @@ namespace SmartRss
             // Script errors in feed HTML are suppressed so no dialogs pop up while reading.
             browser.ScriptErrorsSuppressed = true;
             browser.Navigated += new WebBrowserNavigatedEventHandler(browser_Navigated);
+            browser.PreviewKeyDown += new PreviewKeyDownEventHandler(browser_PreviewKeyDown);
 
             SetupContextMenu();
 
@@ -1635,14 +1647,6 @@ namespace SmartRss
 
             Cursor.Current = Cursors.WaitCursor;
 
-            // Truncate stored items only when the per-channel maximum was lowered. Raising it
-            // leaves the files alone.
-            if (oldMaxItems > _theConfig.MaxItemsPerChannel && feeds2.TruncateList())
-            {
-                feeds2.ToFile();
-                truncated = true;
-            }
-
             // When the data file location changes, move the list file, every file and folder under
             // the sub-data path, and the podcast files. Then remove the now-empty old folders.
             // Paths are rewritten by replacing the old root string.
@@ -1673,6 +1677,14 @@ namespace SmartRss
 
                 Directory.Delete(oldSubDataPath);
                 Directory.Delete(oldPodcastPath);
+            }
+
+            // Truncate stored items only when the per-channel maximum was lowered. Raising it
+            // leaves the files alone. This runs after the move, where the config finds the files.
+            if (oldMaxItems > _theConfig.MaxItemsPerChannel && feeds2.TruncateList())
+            {
+                feeds2.ToFile();
+                truncated = true;
             }
 
             Cursor.Current = Cursors.Default;

@@ -82,12 +82,15 @@ namespace SmartRssPPC.Tests
 			Ui.Answer("OK");
 			Ui.Answer("OK");
 			Ui.Click(Main, "mnuDpad");
-			Ui.Call(Main, "OnKeyDown", new KeyEventArgs(Keys.Down));
+			// The DPad keys reach the window from the browser, which has the focus.
+			Ui.Key(browser, Keys.Down);
 			Assert.Equal(1, Ui.Get<ComboBox>(Main, "theComboBox").SelectedIndex);
 			Assert.Equal(0, Feeds[0].NewItemCount);
 			Assert.True(StoredChannel(0).Items[1].IsRead);
+			Ui.Key(browser, Keys.Up);
+			Assert.Equal(0, Ui.Get<ComboBox>(Main, "theComboBox").SelectedIndex);
 
-			Ui.Call(Main, "NavBack");
+			Ui.Key(browser, Keys.Left);
 			Assert.True(ItemList.Visible);
 			Assert.False(browser.Visible);
 			Assert.Equal("One", Tree.Nodes[0].Text);
@@ -250,6 +253,8 @@ namespace SmartRssPPC.Tests
 		{
 			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
 			Start();
+			Main.ClientSize = new System.Drawing.Size(320, 400);
+			Assert.Equal(320, Tree.Width);
 			string[] toggles = { "mnuWrapText", "mnuForceVertical", "mnuContextMenu", "mnuDpad", "mnuDownloadImages", "mnuPreFetchImages" };
 			foreach (string toggle in toggles)
 			{
@@ -262,6 +267,9 @@ namespace SmartRssPPC.Tests
 			SmartRssConfig config = Ui.Get<SmartRssConfig>(Main, "_theConfig");
 			Assert.False(ItemList.WrapText);
 			Assert.False(config.ForceVertical);
+			// Landscape at once: the tree on the left, the list beside it.
+			Assert.Equal(144, Tree.Width);
+			Assert.Equal(145, ItemList.Left);
 			Assert.Null(ItemList.ContextMenu);
 			Assert.Null(Tree.ContextMenu);
 			Assert.True(Ui.Get<bool>(Main, "dPadNav"));
@@ -306,7 +314,8 @@ namespace SmartRssPPC.Tests
 		[Fact]
 		public void ANewDataFolderTakesTheDataFiles()
 		{
-			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
+			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day), TestWeb.Item("a2", Day.AddDays(-1)),
+				TestWeb.Item("a3", Day.AddDays(-2)))), "One");
 			Start();
 			File.WriteAllText(Config.PodcastDataPath + "/show.mp3", "show");
 			string folder = TestData.NewConfig().DataPath + "/moved";
@@ -314,6 +323,7 @@ namespace SmartRssPPC.Tests
 			Ui.OnShown<FrmSettings>(delegate(FrmSettings dlg)
 			{
 				Ui.Get<TextBox>(dlg, "txtDataPath").Text = folder;
+				Ui.Get<TextBox>(dlg, "txtMaxItems").Text = "2";
 				Ui.Click(dlg, "mnuDone");
 			});
 			Ui.Answer("OK");
@@ -326,9 +336,12 @@ namespace SmartRssPPC.Tests
 			Assert.True(File.Exists(folder + "/Media/show.mp3"));
 			Assert.False(File.Exists(Config.DataFilePathAndName));
 			Assert.False(Directory.Exists(Config.SubDataPath));
-			Assert.Equal(1, SmartRssFile.FileToChannel(Feeds[0].ChannelFileName, config).Items.Count);
+			// The lists in the new folder are cut to the new number too.
+			Assert.Equal(2, SmartRssFile.FileToChannel(Feeds[0].ChannelFileName, config).Items.Count);
+			Feeds.FromFile();
+			Assert.Equal(2, Feeds[0].TotalItemCount);
 			Ui.Call(Main, "OnKeyDown", new KeyEventArgs(Keys.Return));
-			Assert.Equal(0, Feeds[0].NewItemCount);
+			Assert.Equal(1, Feeds[0].NewItemCount);
 			Assert.True(SmartRssFile.FileToChannel(Feeds[0].ChannelFileName, config).Items[0].IsRead);
 		}
 
@@ -341,6 +354,15 @@ namespace SmartRssPPC.Tests
 			{
 				Ui.Get<CheckBox>(dlg, "chkUseSchedule").Checked = true;
 				Ui.Get<CheckBox>(dlg, "chkStartSmartRss").Checked = true;
+				// An empty or out of range minute is refused and the dialog stays open.
+				foreach (string refused in new[] { "", "75" })
+				{
+					Ui.Get<TextBox>(dlg, "txtMinutes").Text = refused;
+					Ui.Answer("OK");
+					Ui.Click(dlg, "mnuDone");
+					Assert.Equal(DialogResult.None, dlg.DialogResult);
+					Assert.Equal("Minute value must be between 0 and 59.", Ui.Messages[Ui.Messages.Count - 1]);
+				}
 				Ui.Get<TextBox>(dlg, "txtMinutes").Text = "30";
 				Ui.Click(dlg, "mnuDone");
 			});

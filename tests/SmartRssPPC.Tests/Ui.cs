@@ -120,6 +120,17 @@ namespace SmartRssPPC.Tests
 		}
 
 		/// <summary>
+		/// Presses a key in the control as the message loop does: the control's pre-processing
+		/// first, then the control itself unless that took the key.
+		/// </summary>
+		public static void Key(Control target, Keys key)
+		{
+			Message message = Message.Create(target.Handle, 0x100, (IntPtr)(int)key, IntPtr.Zero);
+			if (target.PreProcessControlMessage(ref message) != PreProcessControlState.MessageProcessed)
+				Call(target, "WndProc", message);
+		}
+
+		/// <summary>
 		/// Clicks a menu item of a form by its field name.
 		/// </summary>
 		public static void Click(object form, string menuItem)
