@@ -75,9 +75,9 @@ namespace SmartRssPPC.Tests
 
 			Ui.Click(Main, "contextMnuDownloadPodcast");
 			PodcastShow show = Shows.FindShowByRssItem((Rss20Item)ItemList.Items[0].Tag);
-			WaitFor(delegate { return show.State == PodcastShowState.Completed && Shows.DownloadJobCnt == 0; });
 			string file = Path.Combine(MainConfig.DataPath, "Media/show.mp3");
-			Assert.Equal(30000, new FileInfo(file).Length);
+			// The fetch thread closes the file after it has marked the show complete.
+			WaitFor(delegate { return show.State == PodcastShowState.Completed && Shows.DownloadJobCnt == 0 && new FileInfo(file).Length == 30000; });
 
 			// Reading the item saves its channel again; the item still finds its show.
 			Ui.Call(Main, "OnKeyDown", new KeyEventArgs(Keys.Return));
@@ -158,8 +158,7 @@ namespace SmartRssPPC.Tests
 
 				// Start resumes where the file stopped.
 				Ui.Click(dlg, "mnuStartSelected");
-				WaitFor(delegate { return show.State == PodcastShowState.Completed && Shows.DownloadJobCnt == 0; });
-				Assert.Equal(3000000, new FileInfo(MainConfig.PodcastDataPath + "/big.mp3").Length);
+				WaitFor(delegate { return show.State == PodcastShowState.Completed && Shows.DownloadJobCnt == 0 && new FileInfo(MainConfig.PodcastDataPath + "/big.mp3").Length == 3000000; });
 
 				Ui.Click(dlg, "mnuDeletePodcastFile");
 				Assert.Equal(0, view.Items.Count);

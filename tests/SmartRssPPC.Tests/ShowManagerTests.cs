@@ -108,7 +108,7 @@ namespace SmartRssPPC.Tests
 			Assert.Equal(2, most);
 			Assert.Equal(3, _shows.Shows.Count);
 			foreach (PodcastShow show in shows)
-				Assert.Equal(600000, new FileInfo(_config.PodcastDataPath + "/" + show.FileName).Length);
+				WaitFor(delegate { return new FileInfo(_config.PodcastDataPath + "/" + show.FileName).Length == 600000; }, 20);
 		}
 
 		[Fact]
@@ -145,8 +145,8 @@ namespace SmartRssPPC.Tests
 			_shows = new ShowManager(_config);
 			PodcastShow resumed = _shows.Shows[0];
 			Assert.Equal(show.Url, resumed.Url);
-			WaitFor(delegate { return resumed.State == PodcastShowState.Completed && _shows.DownloadJobCnt == 0; }, 60);
-			Assert.Equal(3000000, new FileInfo(_config.PodcastDataPath + "/big.mp3").Length);
+			// The fetch thread closes the file after it has marked the show complete.
+			WaitFor(delegate { return resumed.State == PodcastShowState.Completed && new FileInfo(_config.PodcastDataPath + "/big.mp3").Length == 3000000; }, 60);
 		}
 	}
 }

@@ -32,8 +32,8 @@ namespace SmartRssPPC.Tests
 		}
 
 		/// <summary>
-		/// Stops the manager's watcher and waits until it has ended and no download runs any
-		/// more, as when the program exits.
+		/// Stops the manager's watcher and waits until it has ended, no download runs any more
+		/// and the show list is saved, as when the program exits.
 		/// </summary>
 		public static void EndShowManagerRun(SmartRss.PodCast.ShowManager shows)
 		{
@@ -43,6 +43,12 @@ namespace SmartRssPPC.Tests
 			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
 			while ((shows.DownloadJobCnt > 0 || timer.GetValue(shows) != null) && watch.ElapsedMilliseconds < 20000)
 				System.Threading.Thread.Sleep(20);
+			// A fetch thread saves the show list after it has lowered the job count, so wait
+			// until the file has been left alone for a second.
+			string list = shows.Config.DataPath + "/PodcastShows.xml";
+			while (DateTime.UtcNow - File.GetLastWriteTimeUtc(list) < TimeSpan.FromSeconds(1) && watch.ElapsedMilliseconds < 20000)
+				System.Threading.Thread.Sleep(50);
+			lock (shows) { }
 		}
 
 		public static Rss20Item Item(string guid, string description, DateTime pubDate)
