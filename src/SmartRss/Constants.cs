@@ -38,7 +38,7 @@ namespace SmartRss {
 		/// SPI_GETWORKAREA asks for the desktop area that is not covered by system bars.
 		/// </summary>
 		public const int SPI_GETWORKAREA = 48;
-		public const int SPI_GETSIPINFO = 224;
+		public const int SPI_GETSIPINFO = 225;
 		#endregion
 
 
@@ -98,9 +98,9 @@ namespace SmartRss {
 		/// </summary>
 		public const int WS_CHILD = 0x40000000;
 		/// <summary>
-		/// Hide Window ID
+		/// Hide Window ID: no style bit, as a window without WS_VISIBLE stays hidden
 		/// </summary>
-		public const int WS_HIDE = 0x10000000;
+		public const int WS_HIDE = 0x00000000;
 		/// <summary>
 		/// Visible Window ID
 		/// </summary>

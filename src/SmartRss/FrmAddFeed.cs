@@ -351,6 +351,13 @@ namespace SmartRss
             this.label2.Name = "label2";
             this.label2.Size = new System.Drawing.Size(152, 104);
             //
+            // mnuGo, mnuCancel
+            //
+            this.mnuGo.Text = "Go";
+            this.mnuGo.Click += new System.EventHandler(this.mnuGo_Click);
+            this.mnuCancel.Text = "Cancel";
+            this.mnuCancel.Click += new System.EventHandler(this.mnuCancel_Click);
+            //
             // mainMenu1
             //
             this.mainMenu1.MenuItems.Add(this.menuItemGo);
@@ -371,6 +378,8 @@ namespace SmartRss
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
             this.ClientSize = new System.Drawing.Size(176, 180);
             this.Controls.Add(this.label2);
+            this.Controls.Add(this.mnuCancel);
+            this.Controls.Add(this.mnuGo);
             this.Controls.Add(this.txtUrl);
             this.Controls.Add(this.label1);
             this.Menu = this.mainMenu1;

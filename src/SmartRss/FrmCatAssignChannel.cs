@@ -75,6 +75,14 @@ namespace SmartRss
 			AddMenusToDictionary();
 			UpdateResources();
 
+			try
+			{
+				// Looked up before LoadCategoryList, so every list filters against the same
+				// localized text.
+				_unCatString = CF.Localization.ResourceManager.Instance.GetString("FrmCatAssignChannel_uncatStr");
+			}
+			catch{}
+
 			// Selecting index 0 inside LoadChannels raises comboChannels_SelectedIndexChanged, so
 			// lblCurrentCat already shows the first feed's category here.
 			LoadChannels();
@@ -93,15 +101,6 @@ namespace SmartRss
 			LayOutControls();
 			FindCurrentChannel(pCurrentChannelUrl);
 			FindCurrentCategory(pCurrentCatName);
-			
-			try
-			{
-				// This runs after LoadCategoryList, so the list built during construction filters
-				// against the default text, while later rebuilds from AssignCategory use the
-				// localized one.
-				_unCatString = CF.Localization.ResourceManager.Instance.GetString("FrmCatAssignChannel_uncatStr");
-			}
-			catch{}
 
 			// Setting the index to -1 raises the list's handler, which also empties the text box.
 			// A feed without a category therefore starts from an empty name rather than the first

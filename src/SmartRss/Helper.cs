@@ -63,7 +63,12 @@ namespace SmartRss
                 response = (HttpWebResponse)request.GetResponse();
 
                 receiveStream = response.GetResponseStream();
-                StreamReader readStream = new StreamReader(receiveStream, Encoding.GetEncoding(1252));
+                // The charset the server declares is used; without one the text is read as
+                // Windows-1252.
+                Encoding encoding = Encoding.GetEncoding(1252);
+                if (response.ContentType != null && response.ContentType.ToLower().IndexOf("charset=") != -1)
+                    encoding = Encoding.GetEncoding(response.CharacterSet);
+                StreamReader readStream = new StreamReader(receiveStream, encoding);
                 html = readStream.ReadToEnd();
 
                 return html;
@@ -74,6 +79,7 @@ namespace SmartRss
                 if (hp != null)
                 {
                     string errMsg = "Http error - " + hp.StatusCode.ToString();
+                    hp.Close();
                     throw new SmartRssException(errMsg);
                 }
                 else throw new SmartRssException(e.Message);
@@ -91,6 +97,15 @@ namespace SmartRss
                 if (receiveStream != null)
                     receiveStream.Close();
             }
+        }
+
+        /// <summary>
+        /// A stored address was URL-encoded as a whole and so holds no "://"; it is decoded once.
+        /// Any other address is returned as it is.
+        /// </summary>
+        public static string DecodeStoredUrl(string url)
+        {
+            return (url.IndexOf("://") == -1) ? HttpUtility.UrlDecode(url) : url;
         }
 
         public static DateTime ParseDateTime(string dateTime)
@@ -116,9 +131,10 @@ namespace SmartRss
                 catch(FormatException)
                 {
                     string pattern = provider.DateTimeFormat.RFC1123Pattern.Replace("'GMT'", "zzz");
+                    // The zone is the whole last word, so "CAST" is not taken for "AST".
                     foreach (string[] str in TimeZones)
                     {
-                        if (dateTime.EndsWith(str[0]))
+                        if (dateTime.EndsWith(" " + str[0]))
                         {
                             dateTime = string.Format("{0}{1}",
                                 dateTime.Substring(0, dateTime.Length - str[0].Length),
@@ -235,7 +251,7 @@ namespace SmartRss
             xmlStr.Append("<downloadedLength>" + show.DownloadedLength.ToString() + "</downloadedLength>");
             xmlStr.Append("<state>" + ((int)show.State).ToString() + "</state>");
             xmlStr.Append("<showDate>" + show.ShowDate.ToUniversalTime().ToString("R") + "</showDate>");
-            xmlStr.Append("<errMsg>" + show.ErrMsg + "</errMsg>");
+            xmlStr.Append("<errMsg>" + HttpUtility.HtmlEncode(show.ErrMsg) + "</errMsg>");
             xmlStr.Append("</podcastShow>");
 
             return xmlStr.ToString();

@@ -19,15 +19,16 @@ namespace SmartRss
 		}
 
 		/// <summary>
-		/// The finalizer disposes the per-item fonts that AddMenuItems created.
+		/// Disposing the control disposes the per-item fonts that AddMenuItems created.
 		/// </summary>
-		~MenuView()
+		protected override void Dispose(bool disposing)
 		{
-
+			if(disposing)
 			for(int i=0; i<items.Count; i++)
 			{
 				items[i].Font.Dispose();
 			}
+			base.Dispose(disposing);
 		}
 
 		public void AddMenuItems(string[] menuText)
@@ -93,7 +94,8 @@ namespace SmartRss
 				
 					System.Reflection.Assembly _assembly = System.Reflection.Assembly.GetExecutingAssembly();
 				
-					Bitmap _bitmap = new Bitmap(_assembly.GetManifestResourceStream(_name));
+					System.IO.Stream _stream = _assembly.GetManifestResourceStream(_name);
+					Bitmap _bitmap = new Bitmap(_stream);
 					
 					System.Drawing.Imaging.ImageAttributes _imageAttributes= new System.Drawing.Imaging.ImageAttributes();
 					_imageAttributes.SetColorKey(Color.Magenta,Color.Magenta);
@@ -102,6 +104,8 @@ namespace SmartRss
 					e.Graphics.DrawImage(_bitmap,_imageRectangle,0,0, _bitmap.Width, _bitmap.Height ,GraphicsUnit.Pixel, _imageAttributes);
 				
 					_bitmap.Dispose();
+					_stream.Close();
+					_imageAttributes.Dispose();
 				}
 			}
 				

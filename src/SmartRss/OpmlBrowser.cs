@@ -313,12 +313,12 @@ namespace SmartRss
 					if(url != null && url.ToLower().EndsWith("opml")){
 						TreeNode node = DoLoadOpml(url);
 						if(node != null){
-							// Moving a node into e.Node removes it from node.Nodes, which shrinks
-							// that collection while the index still advances. As a result, only
-							// every other child is carried over: of five children, those at 0, 2
-							// and 4 are moved.
-							for(int i = 0; i < node.Nodes.Count; i++){
-								e.Node.Nodes.Add(node.Nodes[i]);
+							// Each child is taken out of the loaded tree before it moves, so the
+							// first child left is always the next one.
+							while(node.Nodes.Count > 0){
+								TreeNode child = node.Nodes[0];
+								child.Remove();
+								e.Node.Nodes.Add(child);
 							}
 							e.Node.Expand();
 						}
@@ -568,8 +568,10 @@ namespace SmartRss
 				
 				return opmlServices.GetSubs();
 			}
-			catch
+			catch(Exception e)
 			{
+				// The user is told why the nested list did not load.
+				Helper.ErrorMsg(e.Message, Helper.GetProductName());
 				return null;
 			}
 			finally
@@ -785,11 +787,11 @@ namespace SmartRss
 					if(url != null && url.ToLower().EndsWith("opml")){
 						TreeNode newnode = DoLoadOpml(url);
 						if(newnode != null){
-							// Same removal-during-iteration behaviour as in the mouse handler:
-							// each Add takes the node out of newnode.Nodes, so every second child
-							// is left behind.
-							for(int i = 0; i < newnode.Nodes.Count; i++){
-								node.Nodes.Add(newnode.Nodes[i]);
+							// As in the mouse handler, every child moves in order.
+							while(newnode.Nodes.Count > 0){
+								TreeNode child = newnode.Nodes[0];
+								child.Remove();
+								node.Nodes.Add(child);
 							}
 							node.Expand();
 						}

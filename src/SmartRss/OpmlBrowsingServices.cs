@@ -168,6 +168,10 @@ namespace SmartRss
 										currentNode = resultNodes;
 									}
 									currentNode.Nodes.Add(nodeToAdd);
+									// A feed written with an end tag becomes the current node
+									// until that end tag steps back up.
+									if(!reader.IsEmptyElement)
+										currentNode = nodeToAdd;
 								}
 								else
 								{

@@ -41,7 +41,7 @@ namespace SmartRss
 							i.Title = Helper.CleanupString(HttpUtility.HtmlDecode(_reader.ReadString().Trim()));
 							break;
 						case "link":
-							i.Link = HttpUtility.UrlDecode(_reader.ReadString().Trim());
+							i.Link = Helper.DecodeStoredUrl(_reader.ReadString().Trim());
 							break;
 						case "description": //may contain HTML, so don't remove spaces
 							i.Description = HttpUtility.HtmlDecode(_reader.ReadString());

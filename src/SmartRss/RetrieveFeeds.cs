@@ -158,12 +158,16 @@ namespace SmartRss
 					link = _feeds2[index];
 				try
 				{
+					// The schedule timer retrieves under the same lock.
+					lock (_feeds2)
+					{
 					if (_feeds2.RetrieveChannel(link))
 						_dirty = true;
 					if (index < 0)
 					{
 						_feeds2.Items.Add(link);
 						_dirty = true;
+					}
 					}
 					status.Title = link.Title;
 					status.State = RetrieveState.Succeed;
@@ -179,8 +183,11 @@ namespace SmartRss
 			if (_cancelled)
 				_hasError = true;
 
-			_feeds2.Items.Sort();
-			_feeds2.ToFile();
+			lock (_feeds2)
+			{
+				_feeds2.Items.Sort();
+				_feeds2.ToFile();
+			}
 			_retrieving = false;
 			this.Invoke(new EventHandler(InvokeFinish));
 		}

@@ -152,7 +152,9 @@ namespace SmartRss
 
             // The icon is loaded from resources on each repaint, and its width sets where the text
             // column starts.
-            Icon icon = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream(imageFilePath));
+            System.IO.Stream iconStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(imageFilePath);
+            Icon icon = new Icon(iconStream);
+            iconStream.Close();
             
             Rectangle rectImage = new Rectangle(rect.Left + 3 - HScrollBar.Value, rect.Top + 3, icon.Width, icon.Height);
             e.Graphics.DrawIcon(icon, rectImage.X, rectImage.Y);

@@ -47,9 +47,10 @@ namespace SmartRss
 							}							
 							break;
 						case "link":
-							// don't use html decode to avoid kill %26 && to become & in URLs
-							// e.g. http://www.bloglines.com/rss/sub?site=276295&num=10, parameter lost.
-							channel.Link = HttpUtility.UrlDecode(_reader.ReadString().Trim());
+							// A feed's own link is kept as it is, so an encoded "&" (%26) in a
+							// parameter stays encoded; only a stored link, encoded as a whole, is
+							// decoded.
+							channel.Link = Helper.DecodeStoredUrl(_reader.ReadString().Trim());
 							break;
 						case "webMaster":
 						case "creator":

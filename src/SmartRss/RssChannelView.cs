@@ -29,20 +29,17 @@ namespace SmartRss
             this._showManager = pManager;
         }
 		
-		/// <summary>
-		/// Each item owns the Font that AddChannel created for it, so the fonts are released here
-		/// one item at a time.
-		/// </summary>
-		~RssChannelView()
-		{
+	    /// <summary>
+	    /// Each item owns the Font that AddChannel created for it, so the fonts are released here
+	    /// one item at a time.
+	    /// </summary>
+	    protected override void Dispose(bool disposing)
+	    {
+			if(disposing)
 			for(int i=0;i<this.items.Count;i++)
 			{
 				this.items[i].Font.Dispose(); 
 			}
-		}
-
-	    protected override void Dispose(bool disposing)
-	    {
 		    base.Dispose (disposing);
             // The two marker bitmaps are loaded once per control and released with it; the state
             // bitmaps that DrawItem loads are released inside DrawItem itself.

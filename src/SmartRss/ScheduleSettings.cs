@@ -311,8 +311,8 @@ namespace SmartRss
             comboEveryHour.Enabled = chkUseSchedule.Checked;
             txtMinutes.Enabled = chkUseSchedule.Checked;
             chkStartSmartRss.Enabled = chkUseSchedule.Checked;
-            txtStartTimeH.Enabled = chkUseSchedule.Checked;
-            txtStartTimeM.Enabled = chkUseSchedule.Checked;
+            txtStartTimeH.Enabled = chkUseSchedule.Checked && chkStartSmartRss.Checked;
+            txtStartTimeM.Enabled = chkUseSchedule.Checked && chkStartSmartRss.Checked;
 
             // Switches these boxes to numeric keypad entry, but they still accept any text, so
             // ValidateFields parses and range-checks them.
@@ -354,14 +354,14 @@ namespace SmartRss
             comboEveryHour.Enabled = chkUseSchedule.Checked;
             txtMinutes.Enabled = chkUseSchedule.Checked;
             chkStartSmartRss.Enabled = chkUseSchedule.Checked;
-            txtStartTimeH.Enabled = chkUseSchedule.Checked;
-            txtStartTimeM.Enabled = chkUseSchedule.Checked;
+            txtStartTimeH.Enabled = chkUseSchedule.Checked && chkStartSmartRss.Checked;
+            txtStartTimeM.Enabled = chkUseSchedule.Checked && chkStartSmartRss.Checked;
 
         }
 
         /// <summary>
         /// This enables the start-time boxes independently of the master checkbox. Turning
-        /// scheduling back on re-enables them even when this box is unchecked.
+        /// scheduling back on re-enables them only while this box is checked.
         /// </summary>
         private void chkStartSmartRss_Click(object sender, System.EventArgs e)
         {

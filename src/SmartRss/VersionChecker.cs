@@ -30,8 +30,8 @@ namespace SmartRss
 		/// Builds "major.minor.build" from the assembly and adds the agent code and tc=True or
 		/// tc=False to the query. It then compares the first three dot-separated numbers of the
 		/// reply in order. Example: running 1.4.2, a reply of 1.5.0 gives true because major ties
-		/// and 5 &gt; 4, while a reply of 1.4.2 or 1.3.9 gives false. A reply with fewer than three
-		/// parts, or any exception, also gives false.
+		/// and 5 &gt; 4, while a reply of 1.4.2 or 1.3.9 gives false. A reply that cannot be read
+		/// as three numbers, or a failed request, throws, so the caller can say the check failed.
 		/// </summary>
 		private static bool HasNewerVersion(bool pTimedCheck)
 		{
@@ -49,7 +49,7 @@ namespace SmartRss
                 string[] sAry = _currentVersionStr.Split(".".ToCharArray());
                 if (sAry.Length < 3)
                 {
-                    return false;
+                    throw new FormatException(_currentVersionStr);
                 }
                 int major = int.Parse(sAry[0]);
                 int minor = int.Parse(sAry[1]);
@@ -82,7 +82,7 @@ namespace SmartRss
 				
 				return false;
 			}catch{
-				return false;
+				throw;
 			}
 		}
 

@@ -1803,8 +1803,11 @@ namespace SmartRss
 
             Application.DoEvents();
             Cursor.Current = Cursors.WaitCursor;
-            feeds2.RemoveChannelLink(link);
-            feeds2.ToFile();
+            lock (feeds2)
+            {
+                feeds2.RemoveChannelLink(link);
+                feeds2.ToFile();
+            }
             Cursor.Current = Cursors.Default;
 
             //Pick the channel to show after the deletion
@@ -2326,7 +2329,12 @@ namespace SmartRss
             {
                 _preFetchBrowser.DocumentText = feeds2.PreFetchedHtml;
             }
-            catch { }
+            catch
+            {
+                // No page will complete (the browser is made only when the schedule is set up),
+                // so the timer thread is released here.
+                _nextChannelEvent.Set();
+            }
             // Clear the pending HTML so the next channel's content is not mistaken for this one.
             feeds2.PreFetchedHtml = "";
         }
@@ -2355,7 +2363,12 @@ namespace SmartRss
 
             for (int i = 0; i < feeds2.Count; i++)
             {
-                bool retrieved = feeds2.SilentRetrieveChannel(i);
+                bool retrieved;
+                // Channels are retrieved, saved and deleted under this lock, on whichever thread.
+                lock (feeds2)
+                {
+                    retrieved = feeds2.SilentRetrieveChannel(i);
+                }
                 if (retrieved)
                 {
                     silentRetrieveResult = true;
@@ -2371,21 +2384,30 @@ namespace SmartRss
                 }
             }
 
-            // silentRetrieveResult is never reset here. Once any run has retrieved something,
-            // every later tick re-sorts, saves and reloads the views.
             if (silentRetrieveResult)
             {
-                feeds2.Items.Sort();
-                feeds2.ToFile();
+                lock (feeds2)
+                {
+                    feeds2.Items.Sort();
+                    feeds2.ToFile();
+                }
                 // When the form is in the background, start the Today timer so the new headlines
                 // rotate on the home screen.
                 if (_deActivated)
                 {
-                    todayTimer.Enabled = true;
+                    this.Invoke(new EventHandler(InvokerStartTodayTimer));
                 }
             }
 
             this.Invoke(new EventHandler(InvokerShowTreeViewAndCView));
+            // Reset once the views show this run's news, so a later run with nothing new leaves
+            // them alone.
+            silentRetrieveResult = false;
+        }
+
+        private void InvokerStartTodayTimer(object sender, EventArgs e)
+        {
+            todayTimer.Enabled = true;
         }
 
         private void SetTriggerTimerProc(object pObj)
@@ -2464,6 +2486,11 @@ namespace SmartRss
                     timeString = DateTime.Now.ToString("yyyy/MM/dd ") + _theConfig.StartAppTime;
                     dueTime = DateTime.Parse(timeString);
                     DateTime startTime = dueTime;
+                    // A start time already past today is registered for tomorrow.
+                    if (DateTime.Now >= startTime)
+                    {
+                        startTime = startTime.AddDays(1d);
+                    }
                     dueTime = dueTime.AddMinutes(5d);
                     if (DateTime.Now >= dueTime)
                     {
@@ -2517,6 +2544,11 @@ namespace SmartRss
                 // Turning the schedule off stops both timers, drops the pre-fetch browser and
                 // removes the start notification.
                 StopTimers();
+                // Disposing takes the hidden browser off the form, with its handler.
+                if (_preFetchBrowser != null)
+                {
+                    _preFetchBrowser.Dispose();
+                }
                 _preFetchBrowser = null;
                 if (_theConfig.StartAppTriggerHandle > 0)
                 {
@@ -2983,7 +3015,7 @@ namespace SmartRss
             int channelIndex = Helper.GetTodayChannelIndex();
             int itemIndex = Helper.GetTodayItemIndex();
 
-            if (feeds2.Count >= 0 && channelIndex >= 0 && itemIndex >= 0)
+            if (feeds2.Count > 0 && channelIndex >= 0 && itemIndex >= 0)
             {
                 if (tbBtnToggleNew.Pushed)
                 {

@@ -187,8 +187,10 @@ namespace SmartRss
                     InsertAt(0, newItem);    // Reserve pubDate
 
                     // Compares against the stored text file of the old entry rather than its
-                    // in-memory Description.
+                    // in-memory Description. That file then goes, as the new entry gets its own
+                    // when the channel is saved.
                     string strNew = SmartRssFile.ReadFile(config.SubDataPath,itemDuplicated.DesFileName);
+                    Helper.DeleteItemDescriptionFile(config.SubDataPath, itemDuplicated.DesFileName);
                     // 1.2.1 New content is not the same with current
                     if (newItem.Description != strNew)
                     {
@@ -200,6 +202,7 @@ namespace SmartRss
                         // The content is unchanged, so the read state carries over and the result
                         // reports no change.
                         newItem.IsRead = itemDuplicated.IsRead;
+                        newItem.NewlyAdded = false;
                         return 0;
                     }
                 }

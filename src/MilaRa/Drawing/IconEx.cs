@@ -124,6 +124,7 @@ namespace MilaRa.Drawing
 
         public Icon GetAssociagedIcon(string fullPathName)
         {
+            IntPtr hIcon = IntPtr.Zero;
             try
             {
                 // A fixed-size buffer stands in for the native file info structure; its length is
@@ -133,7 +134,7 @@ namespace MilaRa.Drawing
                 
                 // The first field of the info buffer holds the icon handle, read as 32 bits, which
                 // fits the handle size on this platform.
-                IntPtr hIcon = new IntPtr(BitConverter.ToInt32(backing, 0));
+                hIcon = new IntPtr(BitConverter.ToInt32(backing, 0));
 
                 // Any failure while turning the handle into an Icon falls through to the bundled
                 // folder icon below.
@@ -143,6 +144,9 @@ namespace MilaRa.Drawing
             }
             catch
             {
+                // A handle the shell handed out is released on this path too.
+                if (hIcon != IntPtr.Zero)
+                    DestroyIcon(hIcon);
                 string resourcePath = SmartRss.Helper.GetImageResourcePath("folderfile.ico");
                 Icon folderfile = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream(resourcePath));
                 return folderfile;    
@@ -215,6 +219,9 @@ namespace MilaRa.Drawing
             IntPtr hMemDC;                                      //handle to memory device-context (DC)
 
             hDC = GetDC(IntPtr.Zero);
+            hMemDC = IntPtr.Zero;
+            try
+            {
 
             // Only 16x16 and 32x32 icons are produced; the directory entry stores these sizes as
             // single bytes.
@@ -322,11 +329,16 @@ namespace MilaRa.Drawing
             bw.Write(tstLEN);
             DeleteObject(hBitmap);
             DeleteObject(hMaskBitmap);
-            
-            DeleteDC(hMemDC);
-            ReleaseDC(IntPtr.Zero, hDC);
 
             return ms.ToArray();
+            }
+            finally
+            {
+                // Both device contexts are released even when a step above throws.
+                if (hMemDC != IntPtr.Zero)
+                    DeleteDC(hMemDC);
+                ReleaseDC(IntPtr.Zero, hDC);
+            }
         }
     }
 }

@@ -346,7 +346,8 @@ public sealed class Core
 		StringBuilder sb = new StringBuilder();
 		outbuff[0] = 0x00; // Request the real DeviceID, not preset
 		outbuff[1] = 0x01; // Nothing to do with SDK, something to do with requesting DeviceID
-		Core.KernelIoControl(IOCTL_HAL_GET_DEVICEID , global::System.IntPtr.Zero, 0, outbuff, nBuffSize, ref dwBytesReturned);
+		if (!Core.KernelIoControl(IOCTL_HAL_GET_DEVICEID , global::System.IntPtr.Zero, 0, outbuff, nBuffSize, ref dwBytesReturned))
+			throw new WinAPIException("Failed to get the device ID.", Marshal.GetLastWin32Error());
 		
 		//we have a GUID to decode here - missing out any checksum chars
 		global::System.Int32 dwPresetIDOffset = (global::System.Int32) BitConverter.ToInt32(outbuff,4); 

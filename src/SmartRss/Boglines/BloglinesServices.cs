@@ -103,6 +103,10 @@ namespace SmartRss.Boglines
 									TreeNode node=new TreeNode(channel.Title);
 									node.Tag=channel;
 									parentNode.Nodes.Add(node);
+									// Only an outline with an end tag is stepped into, as that
+									// end tag steps back out.
+									if(!reader.IsEmptyElement)
+										parentNode=node;
 								}
 								else
 								{
@@ -117,7 +121,8 @@ namespace SmartRss.Boglines
 									else
 									{
 										parentNode.Nodes.Add(node);
-										parentNode=node;
+										if(!reader.IsEmptyElement)
+											parentNode=node;
 									}
 								}
 							}
@@ -132,7 +137,8 @@ namespace SmartRss.Boglines
 			}
 			catch
 			{
-				return null;
+				// A list that cannot be read reaches the caller as an error, not as no tree.
+				throw;
 			}
 			finally
 			{

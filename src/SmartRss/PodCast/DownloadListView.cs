@@ -208,7 +208,8 @@ namespace SmartRss.PodCast {
 
 			// Icons are embedded resources loaded on every paint; the colour key makes magenta
 			// pixels transparent.
-			Bitmap img = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream(stateIconStr));
+			System.IO.Stream imgStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(stateIconStr);
+			Bitmap img = new Bitmap(imgStream);
 			ImageAttributes ia = new ImageAttributes();
 			ia.SetColorKey(Color.Magenta, Color.Magenta);
 
@@ -258,7 +259,10 @@ namespace SmartRss.PodCast {
 			e.Graphics.DrawLine(p, 1, bounds.Top + bounds.Height, ClientSize.Width - ((VScrollBar.Visible) ? VScrollBar.Width : 2), bounds.Top + bounds.Height);
 			p.Dispose();
 			foreColorBrush.Dispose();
+			font.Dispose();
 			img.Dispose();
+			imgStream.Close();
+			ia.Dispose();
 
 		}
 

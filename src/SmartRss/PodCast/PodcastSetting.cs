@@ -307,6 +307,19 @@ namespace SmartRss.PodCast
         #region Event Handlers
         private void mnuDone_Click(object sender, System.EventArgs e)
         {
+            // Both retry values are read first: if either fails to parse, the user is told, the
+            // dialog stays open and nothing is taken over.
+            int reTryCount, reTryWait;
+            try
+            {
+                reTryCount = int.Parse(txtRetry.Text);
+                reTryWait = int.Parse(txtRetryWait.Text);
+            }
+            catch (Exception)
+            {
+                Helper.ErrorMsg(Helper.GetText("PodcastSetting_msgRetryNumbers", "The retry count and wait must be whole numbers."), Helper.GetProductName());
+                return;
+            }
             // read from controls
             _config.AutoDownloadPoadcasts = chkAutoDownload.Checked;
             _config.ResumeDownloadOnStartup = chkResume.Checked;
@@ -318,17 +331,8 @@ namespace SmartRss.PodCast
             _config.UsePlayer = chkUsePlayer.Checked;
             _config.PlayerName = txtPlayerName.Text;	
             _config.SendAlert = chkSendAlert.Checked;
-            // Both retry values sit in one try: if the count fails to parse, the wait is not read
-            // either and both keep their previous config values, with no message to the user. A
-            // wait that fails after a valid count still keeps the new count.
-            try
-            {
-                _config.ReTryCount = int.Parse(txtRetry.Text);
-                _config.ReTryWait = int.Parse(txtRetryWait.Text);
-            }
-            catch (Exception)
-            {
-            }
+            _config.ReTryCount = reTryCount;
+            _config.ReTryWait = reTryWait;
             _config.SaveConfigToFile();
             // Lets pending UI messages run after the save before the form closes.
             Application.DoEvents();

@@ -47,25 +47,32 @@ namespace SmartRss.PodCast {
 		{
 			int vPixelPosition;
 			
-			// Between the two clamps the fill width scales linearly, e.g. position 250 of maximum
-			// 1000 on a 200-pixel bar gives 250 * 200 / 1000 = 50. It is rounded up, so the first
-			// bytes fill one pixel: the gradient brush cannot be zero wide. The product is
-			// computed as a long, and the division runs only when 0 < position < maximum, so the
-			// maximum is positive there.
+			// vPixelPosition is the fill width: none at 0, the whole bar at the maximum. Between
+			// the two clamps it scales linearly, e.g. position 250 of maximum 1000 on a 200-pixel
+			// bar gives 250 * 200 / 1000 = 50. It is rounded up, so the first bytes fill one
+			// pixel. The product is computed as a long, and the division runs only when
+			// 0 < position < maximum, so the maximum is positive there.
 			if(p_Position <= 0)
-				vPixelPosition = _bounds.Left;
+				vPixelPosition = 0;
 			else if(p_Position >= _maximum)
-				vPixelPosition = _bounds.Left + _bounds.Width - 2;
+				vPixelPosition = _bounds.Width;
 			else
 				vPixelPosition =(int) ((p_Position * _bounds.Width + _maximum - 1) / _maximum);
 			
-			_graphics.FillRectangle(new SolidBrush(_backColor), new Rectangle(_bounds.Left , _bounds.Top, _bounds.Width , _bounds.Height));
-			_graphics.DrawRectangle(new Pen(_foreColor), new Rectangle(_bounds.Left , _bounds.Top, _bounds.Width , _bounds.Height));
+			SolidBrush backBrush = new SolidBrush(_backColor);
+			Pen forePen = new Pen(_foreColor);
+			_graphics.FillRectangle(backBrush, new Rectangle(_bounds.Left , _bounds.Top, _bounds.Width , _bounds.Height));
+			_graphics.DrawRectangle(forePen, new Rectangle(_bounds.Left , _bounds.Top, _bounds.Width , _bounds.Height));
+			backBrush.Dispose();
+			forePen.Dispose();
 			// The gradient runs from the back colour to the fore colour over the filled rectangle
-			// only.
+			// only; with nothing filled there is no gradient, as it cannot be zero wide.
+			if(vPixelPosition == 0)
+				return;
 			LinearGradientBrush vBrush = new LinearGradientBrush(new Rectangle(_bounds.Left, _bounds.Top, vPixelPosition, _bounds.Height), _backColor, _foreColor, 90.0f);
 
 			_graphics.FillRectangle(vBrush, new Rectangle(_bounds.Left, _bounds.Top, vPixelPosition, _bounds.Height));
+			vBrush.Dispose();
 
 		}
 		#endregion

@@ -34,6 +34,10 @@ namespace SmartRss.PodCast
 			//resume unfinished jobs from last time PodClient closed.
 			for(int i=0; i<_shows.Count; i++)
 			{
+				// A show saved while downloading (the program did not pause it at exit) has no
+				// thread any more and counts as paused.
+				if(_shows[i].State == PodcastShowState.Downloading)
+					_shows[i].State = PodcastShowState.Paused;
 				// Paused shows go back to Waiting only when resume-on-startup is set; no thread
 				// owns a Stopping or UnKnown entry any more, so StopShow settles it.
 				if(_shows[i].State == PodcastShowState.Paused && _config.ResumeDownloadOnStartup)
@@ -133,6 +137,8 @@ namespace SmartRss.PodCast
 			{
 				StreamWriter wtr; 
 				wtr = new StreamWriter(_config.DataPath+"\\PodcastShows.xml", false, Encoding.UTF8);
+				try
+				{
 				wtr.Write("<?xml version=\"1.0\" ?>");
 				wtr.Write("<podcastShows>");
 				for(int i=0; i<_shows.Count; i++)
@@ -140,7 +146,12 @@ namespace SmartRss.PodCast
 					wtr.Write(Helper.PodcastShowToXmlString(_shows[i]));
 				}
 				wtr.Write("</podcastShows>");
-				wtr.Close();
+				}
+				finally
+				{
+					// Closed on a failed write too, so the next save can open the file.
+					wtr.Close();
+				}
 			}
 		}
 		#endregion
@@ -189,8 +200,9 @@ namespace SmartRss.PodCast
 										case "title":
 											showItem.Title = HttpUtility.HtmlDecode(rdr.ReadString()); break;
 										case "url":
-											// The saved URL is URL-decoded on load and decoded
-											// again in downloadProc before the request.
+											// The saved URL is URL-decoded on load, which gives
+											// the address as it was; downloadProc requests it as
+											// it is.
 											showItem.Url = HttpUtility.UrlDecode(rdr.ReadString()); break;
 										case "length":
 											showItem.Length = Int64.Parse(rdr.ReadString()); break;
@@ -324,7 +336,7 @@ namespace SmartRss.PodCast
 						_show.State = PodcastShowState.Downloading;
 						_show.ErrMsg = "";
 
-						httpReq = (HttpWebRequest)WebRequest.Create(HttpUtility.UrlDecode(_show.Url));
+						httpReq = (HttpWebRequest)WebRequest.Create(_show.Url);
 						httpReq.KeepAlive = false;  
 						if(fileLength>0)
 						{
@@ -333,6 +345,14 @@ namespace SmartRss.PodCast
 							httpReq.AddRange((int)fileLength);
 						}
 						httpRes = (HttpWebResponse)httpReq.GetResponse();
+						// A server that ignores the range sends the whole file again, which
+						// then replaces the partial one.
+						if(fileLength>0 && httpRes.StatusCode != HttpStatusCode.PartialContent)
+						{
+							fileStream.Close();
+							fileStream = new FileStream(ShowManager._config.PodcastDataPath+"\\"+_show.FileName, FileMode.Create, FileAccess.Write);
+							_show.DownloadedLength = 0;
+						}
 						responseStream = httpRes.GetResponseStream();
 						int bytesRead = 0;
 						int step = 0;
@@ -534,6 +554,9 @@ namespace SmartRss.PodCast
 						isTimerNeed = false;
 						int i=0; 
 
+						// The list is walked under the lock that guards its changes.
+						lock(this)
+						{
 						while(i<_shows.List.Count)
 						{
 							// The job count is checked again for each show because jobs started
@@ -586,6 +609,7 @@ namespace SmartRss.PodCast
 							}//end of status check  
 							i++;
 						}//end of for loop: shows list.
+						}
 
 						//set all timer value to default
 						if(isTimerNeed == false)
@@ -772,11 +796,14 @@ namespace SmartRss.PodCast
 		{
 			show.State = PodcastShowState.Waiting;
 			show.ErrMsg = "";
-			//add this show to _shows list
-			_shows.Add(show);
 			// The list is kept sorted after every add; the index loops elsewhere depend on its
-			// order staying stable between passes.
-			_shows.Sort();  //sorted by show date
+			// order staying stable between passes, and the watcher walks it under this lock.
+			lock(this)
+			{
+				//add this show to _shows list
+				_shows.Add(show);
+				_shows.Sort();  //sorted by show date
+			}
 			this.PodcastShowsToFile();
 			//wake watching thread to handle this new task
 			WakeupWatchingThread(); //watching thread will handle Show job.

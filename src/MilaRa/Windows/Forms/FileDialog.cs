@@ -261,6 +261,9 @@ namespace MilaRa.Windows.Forms
 				// Setting Filter splits the text on "|" into the array and reloads at once; for
 				// example, "Text|*.txt|All|*.*" gives four entries.
 				_filters = (string[])al.ToArray(typeof(string));
+				// An index past the new pairs goes back to the first pair.
+				if (_filterIndex > _filters.Length / 2)
+					_filterIndex = 1;
 				load();
 			}
 			get { return _filter; }

@@ -72,7 +72,8 @@ namespace MilaRa.Windows.Forms
 		{
 			try
 			{
-				this.OffScreen.Dispose();
+				if (this.OffScreen != null)
+					this.OffScreen.Dispose();
 				this.HScrollBar.Dispose();
 				this.VScrollBar.Dispose();
 				base.Dispose (disposing);
@@ -209,7 +210,7 @@ namespace MilaRa.Windows.Forms
 
 					if((hs.Visible == true) && (hs.Value > 0))
 					{
-						hs.Value -= hs.LargeChange;
+						hs.Value = Math.Max(hs.Minimum, hs.Value - hs.LargeChange);
 						this.Refresh();
 					}
 		
@@ -297,6 +298,8 @@ namespace MilaRa.Windows.Forms
 
 		protected override void OnResize(EventArgs e)
 		{
+			if (offScreen != null)
+				offScreen.Dispose();
 			offScreen = new Bitmap(ClientSize.Width, ClientSize.Height); 
 			base.OnResize(e);
 		}
