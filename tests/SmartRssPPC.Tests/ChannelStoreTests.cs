@@ -12,6 +12,7 @@ namespace SmartRssPPC.Tests
 			SmartRssConfig config = TestData.NewConfig();
 			Rss20Channel channel = new Rss20Channel();
 			channel.Title = "News & more";
+			channel.Link = "http://127.0.0.1/?q=a%26b&n=1";
 			channel.ChannelUrl = "http://127.0.0.1/feed.xml?a=1&b=2";
 			Rss20Item first = TestData.Item("g1", "<p>first</p>", new DateTime(2026, 12, 18, 8, 0, 0, DateTimeKind.Utc));
 			first.IsRead = true;
@@ -23,6 +24,7 @@ namespace SmartRssPPC.Tests
 			Rss20Channel read = SmartRssFile.FileToChannel(fileName, config);
 
 			Assert.Equal("News & more", read.Title);
+			Assert.Equal(channel.Link, read.Link);
 			Assert.Equal(channel.ChannelUrl, read.ChannelUrl);
 			Assert.Equal(2, read.Items.Count);
 			Assert.Equal(new[] { "g1", "g2" }, new[] { read.Items[0].Guid, read.Items[1].Guid });
@@ -36,6 +38,17 @@ namespace SmartRssPPC.Tests
 			Assert.Equal(2048, read.Items[0].Enclosure.Length);
 			Assert.Null(read.Items[1].Enclosure);
 			Assert.Equal(1, read.PodcastShowCount);
+		}
+
+		[Fact]
+		public void AFeedsLinksKeepTheirEncodedAmpersand()
+		{
+			string feed = "<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>t</title><link>http://127.0.0.1/?q=a%26b&amp;n=1</link>" +
+				"<item><title>i</title><link>http://127.0.0.1/story?q=a%26b&amp;n=1</link></item></channel></rss>";
+			System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(new System.IO.StringReader(feed));
+			Rss20Channel channel = new Rss20ChannelReader(reader).Read();
+			Assert.Equal("http://127.0.0.1/?q=a%26b&n=1", channel.Link);
+			Assert.Equal("http://127.0.0.1/story?q=a%26b&n=1", channel.Items[0].Link);
 		}
 
 		[Fact]
@@ -78,8 +91,12 @@ namespace SmartRssPPC.Tests
 			Rss20ItemCollection items = SmartRssFile.FileToChannel(fileName, config).Items;
 
 			Rss20Item same = TestData.Item("u", "same text", DateTime.MinValue);
+			string replacedFile = items[items.FindIndexByGuid("u")].DesFileName;
 			Assert.Equal(0, items.Insert(same, config));
 			Assert.True(same.IsRead);
+			Assert.False(same.NewlyAdded);
+			// The replaced entry's text file goes; the new entry gets its own when saved.
+			Assert.Equal("", SmartRssFile.ReadFile(config.SubDataPath, replacedFile));
 
 			Rss20Item changed = TestData.Item("u", "new text", DateTime.MinValue);
 			Assert.Equal(1, items.Insert(changed, config));

@@ -12,6 +12,9 @@ namespace SmartRssPPC.Tests
 			Assert.Equal(new DateTime(2026, 12, 16, 13, 0, 0), Helper.ParseDateTime("Wed, 16 Dec 2026 08:00:00 EST").ToUniversalTime());
 			Assert.Equal(new DateTime(2026, 12, 18, 8, 0, 0), Helper.ParseDateTime("Fri, 18 Dec 2026 08:00:00 GMT").ToUniversalTime());
 			Assert.Equal(DateTime.MinValue, Helper.ParseDateTime("not a date"));
+			// A zone whose end is another zone's name is still read whole.
+			Assert.Equal(new DateTime(2026, 12, 15, 22, 30, 0), Helper.ParseDateTime("Wed, 16 Dec 2026 08:00:00 CAST").ToUniversalTime());
+			Assert.Equal(new DateTime(2026, 12, 16, 6, 0, 0), Helper.ParseDateTime("Wed, 16 Dec 2026 08:00:00 MEST").ToUniversalTime());
 		}
 	}
 }

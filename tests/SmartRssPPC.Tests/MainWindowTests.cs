@@ -157,7 +157,10 @@ namespace SmartRssPPC.Tests
 			Ui.OnShown<FrmAddFeed>(delegate(FrmAddFeed dlg)
 			{
 				dlg.Url = url;
-				Ui.Click(dlg, "menuItemGo");
+				// The Go button under the address does what the Go menu does.
+				Button go = Ui.Get<Button>(dlg, "mnuGo");
+				Assert.True(dlg.Controls.Contains(go));
+				go.PerformClick();
 			});
 			Ui.CloseRetrieveWhenDone();
 			Ui.Click(Main, "feeds_new");
@@ -350,10 +353,17 @@ namespace SmartRssPPC.Tests
 		{
 			Subscribe(Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))), "One");
 			Start();
+			SmartRssConfig config = Ui.Get<SmartRssConfig>(Main, "_theConfig");
+			config.UseSchedule = true;
 			Ui.OnShown<ScheduleSettings>(delegate(ScheduleSettings dlg)
 			{
-				Ui.Get<CheckBox>(dlg, "chkUseSchedule").Checked = true;
+				// The start time is open only with the start-up option on.
+				Assert.True(Ui.Get<TextBox>(dlg, "txtMinutes").Enabled);
+				Assert.False(Ui.Get<TextBox>(dlg, "txtStartTimeH").Enabled);
 				Ui.Get<CheckBox>(dlg, "chkStartSmartRss").Checked = true;
+				// A start time already past today is set for tomorrow.
+				Ui.Get<TextBox>(dlg, "txtStartTimeH").Text = "00";
+				Ui.Get<TextBox>(dlg, "txtStartTimeM").Text = "00";
 				// An empty or out of range minute is refused and the dialog stays open.
 				foreach (string refused in new[] { "", "75" })
 				{
@@ -369,17 +379,39 @@ namespace SmartRssPPC.Tests
 			Ui.Answer("OK");
 			Ui.Click(Main, "mnuShcedules");
 
-			SmartRssConfig config = Ui.Get<SmartRssConfig>(Main, "_theConfig");
 			Assert.True(config.UseSchedule);
 			Assert.Equal(30, config.ScheduleMinute);
 			Assert.NotNull(Ui.Get<System.Threading.Timer>(Main, "_getNewsTimer"));
 			Assert.NotNull(Ui.Get<System.Threading.Timer>(Main, "_setTriggerTimer"));
 			Assert.True(config.StartAppTriggerHandle > 0);
+			System.Collections.Hashtable triggers = (System.Collections.Hashtable)typeof(UserNotifications)
+				.GetField("_triggers", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+			Assert.EndsWith(" at " + DateTime.Today.AddDays(1).ToString(), (string)triggers[config.StartAppTriggerHandle]);
 
 			Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day), TestWeb.Item("a2", Day.AddDays(1))));
 			Ui.Call(Main, "GetNewsTimerProc", new object[] { null });
 			Assert.Equal(2, Feeds[0].NewItemCount);
 			Assert.Equal("(2) Alpha", Tree.Nodes[0].Nodes[0].Text);
+			// Once shown, the news is no reason for the next run to reload the views.
+			Assert.False(Ui.Get<bool>(Main, "silentRetrieveResult"));
+
+			// Pre-fetch switched on after the schedule was set up has no browser yet: the run
+			// still ends.
+			Ui.Answer("OK");
+			Ui.Click(Main, "mnuPreFetchImages");
+			Assert.Null(Ui.Get<WebBrowser>(Main, "_preFetchBrowser"));
+			Web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day), TestWeb.Item("a2", Day.AddDays(1)), TestWeb.Item("a3", Day.AddDays(2))));
+			Ui.Call(Main, "GetNewsTimerProc", new object[] { null });
+			Assert.Equal(3, Feeds[0].NewItemCount);
+
+			// Turning the schedule off disposes the pre-fetch browser.
+			Ui.Call(Main, "SetupTimers");
+			WebBrowser preFetch = Ui.Get<WebBrowser>(Main, "_preFetchBrowser");
+			Assert.NotNull(preFetch);
+			config.UseSchedule = false;
+			Ui.Call(Main, "SetupTimers");
+			Assert.True(preFetch.IsDisposed);
+			Assert.False(Main.Controls.Contains(preFetch));
 
 			// Closing the window pauses the podcast jobs and stops the timers.
 			SmartRss.PodCast.ShowManager shows = Ui.Get<SmartRss.PodCast.ShowManager>(Main, "_showManager");
@@ -409,6 +441,12 @@ namespace SmartRssPPC.Tests
 				Ui.Answer("OK");
 				Ui.Click(dlg, "mnuCheckUpdates");
 				Assert.Contains("latest version", Ui.Messages[Ui.Messages.Count - 1]);
+
+				// A reply that is no version is no reason to call this one the latest.
+				Web.PutHost("www.updates.example", "versions/smartrssPPCWM5.txt", "not found");
+				Ui.Answer("OK");
+				Ui.Click(dlg, "mnuCheckUpdates");
+				Assert.StartsWith("Unable to do version checking", Ui.Messages[Ui.Messages.Count - 1]);
 				Ui.Click(dlg, "mnuDone");
 			});
 
@@ -446,6 +484,14 @@ namespace SmartRssPPC.Tests
 				Assert.Equal(1, Ui.Get<ComboBox>(Main, "theComboBox").SelectedIndex);
 				Assert.True(StoredChannel(0).Items[1].IsRead);
 				Assert.Null(TodayValue(key, "Display"));
+
+				// A tapped item of a channel deleted since is not opened.
+				Feeds.RemoveChannelLink(Feeds[0]);
+				today = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key, true);
+				today.SetValue("ChannelIndex", 1);
+				today.SetValue("Display", 1);
+				today.Close();
+				Ui.Call(Main, "mainFrm_Activated", null, EventArgs.Empty);
 
 				Ui.Click(Main, "mnuToday");
 				Assert.Null(Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key));

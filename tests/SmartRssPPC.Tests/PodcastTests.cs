@@ -196,6 +196,18 @@ namespace SmartRssPPC.Tests
 			Application.ThreadException -= failed;
 			Shows.Shows.RemoveAt(0);
 			Assert.Null(painting);
+
+			// The bar fills from its own left edge: nothing at 0, up to its right end when full.
+			using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(200, 10))
+			using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+			{
+				System.Drawing.Rectangle bounds = new System.Drawing.Rectangle(100, 0, 80, 9);
+				new SmartRss.PodCast.ProgressBar(graphics, bounds, System.Drawing.Color.Green, System.Drawing.Color.Yellow, 1000).PaintProgressBar(0);
+				Assert.Equal(System.Drawing.Color.Green.ToArgb(), bitmap.GetPixel(150, 6).ToArgb());
+				new SmartRss.PodCast.ProgressBar(graphics, bounds, System.Drawing.Color.Green, System.Drawing.Color.Yellow, 1000).PaintProgressBar(1000);
+				Assert.NotEqual(System.Drawing.Color.Green.ToArgb(), bitmap.GetPixel(150, 6).ToArgb());
+				Assert.Equal(0, bitmap.GetPixel(190, 6).A);
+			}
 		}
 
 		[Fact]
@@ -218,6 +230,11 @@ namespace SmartRssPPC.Tests
 						Ui.Call(files, "_fileList_DoubleClick", null, EventArgs.Empty);
 					}
 					Assert.Equal("/", Ui.Get<string>(files, "_currentDir"));
+					// A new filter with fewer pairs than the chosen index lists by its first pair.
+					files.Filter = "Programs|*.exe|All files|*.*";
+					files.FilterIndex = 2;
+					files.Filter = "All files|*.*";
+					Assert.Equal(1, files.FilterIndex);
 					Ui.Click(files, "mnuCancel");
 				});
 				Ui.Call(dlg, "txtPlayerName_KeyPress", null, new KeyPressEventArgs((char)13));
@@ -227,6 +244,14 @@ namespace SmartRssPPC.Tests
 					Ui.Click(files, "mnuSelect");
 				});
 				Ui.Call(dlg, "txtPlayerName_KeyPress", null, new KeyPressEventArgs((char)13));
+				// A retry count that is no number is refused and the dialog stays open.
+				Ui.Get<TextBox>(dlg, "txtRetry").Text = "four";
+				Ui.Answer("OK");
+				Ui.Click(dlg, "mnuDone");
+				Assert.True(dlg.Visible);
+				Assert.Equal("The retry count and wait must be whole numbers.", Ui.Messages[Ui.Messages.Count - 1]);
+				Assert.False(MainConfig.UsePlayer);
+				Ui.Get<TextBox>(dlg, "txtRetry").Text = "4";
 				Ui.Click(dlg, "mnuDone");
 			});
 			Ui.Answer("OK");

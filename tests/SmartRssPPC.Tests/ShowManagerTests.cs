@@ -36,14 +36,16 @@ namespace SmartRssPPC.Tests
 		}
 
 		/// <summary>
-		/// Starts the manager on a saved list of paused downloads, which it resumes at once.
+		/// Starts the manager on a saved list of paused downloads (or of the state a show was
+		/// given), which it resumes at once.
 		/// </summary>
 		private ShowManager StartWith(params PodcastShow[] shows)
 		{
 			string list = "<?xml version=\"1.0\" ?><podcastShows>";
 			foreach (PodcastShow show in shows)
 			{
-				show.State = PodcastShowState.Paused;
+				if (show.State == PodcastShowState.UnKnown)
+					show.State = PodcastShowState.Paused;
 				list += Helper.PodcastShowToXmlString(show);
 			}
 			File.WriteAllText(_config.DataPath + "/PodcastShows.xml", list + "</podcastShows>");
@@ -126,6 +128,34 @@ namespace SmartRssPPC.Tests
 			Assert.StartsWith("Failed - Http error - NotFound", missing.Msg);
 			Assert.StartsWith("Paused", refused.Msg);
 			Assert.True(_shows.CanDownloadJobBeStarted(missing));
+		}
+
+		[Fact]
+		public void SavedDownloadsResumeWhateverTheirAddressOrStoredState()
+		{
+			_config.ReTryCount = 0;
+			// A download saved while running (the program was ended without pausing it).
+			_web.Put("run.mp3", new string('r', 3000));
+			PodcastShow running = Show(_web.Url("run.mp3"));
+			running.State = PodcastShowState.Downloading;
+			// An address with an encoded "%" is requested as it is.
+			_web.Put("a%20b.mp3", new string('a', 3000));
+			PodcastShow encoded = Show(_web.Url("a%2520b.mp3"));
+			// A partial file past the end of the server's file gets the whole file back, not
+			// appended to it.
+			_web.Put("changed.mp3", new string('c', 3000));
+			PodcastShow changed = Show(_web.Url("changed.mp3"));
+			File.WriteAllText(_config.PodcastDataPath + "/" + changed.FileName, new string('o', 5000));
+			// An error text with markup characters is saved so the list still reads back.
+			encoded.ErrMsg = " - a <b> & c";
+			_shows = StartWith(running, encoded, changed);
+
+			foreach (PodcastShow show in new[] { running, encoded, changed })
+			{
+				PodcastShow resumed = _shows.FindShowByUrl(show.Url);
+				WaitFor(delegate { return resumed.State == PodcastShowState.Completed && new FileInfo(_config.PodcastDataPath + "/" + show.FileName).Length == 3000; }, 20);
+			}
+			Assert.Equal(new string('c', 3000), File.ReadAllText(_config.PodcastDataPath + "/" + changed.FileName));
 		}
 
 		[Fact]

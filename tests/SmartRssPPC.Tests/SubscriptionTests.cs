@@ -173,8 +173,13 @@ namespace SmartRssPPC.Tests
 		[Fact]
 		public void BloglinesSubscriptionsNeedTheRightPassword()
 		{
-			_web.PutHost("rpc.bloglines.com", "listsubs", TestWeb.Opml("<outline title=\"Subscriptions\"><outline title=\"Alpha\" xmlUrl=\"" +
-				_web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day))) + "\" /></outline>"));
+			string a = _web.Put("a.xml", TestWeb.Rss("Alpha", TestWeb.Item("a1", Day)));
+			string b = _web.Put("b.xml", TestWeb.Rss("Beta", TestWeb.Item("b1", Day)));
+			// A feed written with an end tag, and nested lists: three feeds, two feeds, none.
+			_web.PutHost("rpc.bloglines.com", "listsubs", TestWeb.Opml("<outline title=\"Subscriptions\"><outline title=\"Folder\"><outline title=\"Alpha\" xmlUrl=\"" + a + "\"></outline><outline title=\"Beta\" xmlUrl=\"" + b + "\" /></outline>" +
+				"<outline title=\"More\" xmlUrl=\"" + _web.Put("more.opml", TestWeb.Opml(Feed("c"), Feed("d"), Feed("e"))) + "\" />" +
+				"<outline title=\"Also\" xmlUrl=\"" + _web.Put("also.opml", TestWeb.Opml(Feed("f"), Feed("g"))) + "\" />" +
+				"<outline title=\"Missing\" xmlUrl=\"" + _web.Url("missing.opml") + "\" /></outline>"));
 			_web.UseAsProxy();
 			FormAddWizard wizard = new FormAddWizard(_feeds, _config);
 			Ui.Get<MenuView>(wizard, "_menuView").SelectedIndex = 3;
@@ -190,6 +195,22 @@ namespace SmartRssPPC.Tests
 				Ui.Click(browser, "mnuImport");
 				TreeView tree = Ui.Get<TreeView>(browser, "bloglinesTree");
 				Assert.True(tree.Visible);
+				TreeNodeCollection nodes = tree.Nodes[0].Nodes;
+				Assert.Equal(new[] { "Folder", "More", "Also", "Missing" }, Texts(nodes));
+				Assert.Equal(new[] { "Alpha", "Beta" }, Texts(nodes[0].Nodes));
+
+				// A nested list brings all its feeds, chosen by mouse or by Enter; one that
+				// cannot be loaded says why.
+				Ui.Call(browser, "bloglinesTree_AfterSelect", tree, new TreeViewEventArgs(nodes[1], TreeViewAction.ByMouse));
+				Assert.Equal(3, nodes[1].Nodes.Count);
+				tree.SelectedNode = nodes[2];
+				Ui.Call(browser, "OpmlBrowser_KeyPress", null, new KeyPressEventArgs((char)13));
+				Assert.Equal(2, nodes[2].Nodes.Count);
+				tree.SelectedNode = nodes[3];
+				Ui.Answer("OK");
+				Ui.Call(browser, "OpmlBrowser_KeyPress", null, new KeyPressEventArgs((char)13));
+				Assert.Contains("404", Ui.Messages[Ui.Messages.Count - 1]);
+				tree.SelectedNode = tree.Nodes[0];
 				Ui.Click(browser, "mnuSelectAll");
 				Ui.Click(browser, "mnuImport");
 			});
@@ -198,9 +219,22 @@ namespace SmartRssPPC.Tests
 			Ui.Click(wizard, "mnuSelect");
 
 			Assert.True(wizard.Dirty);
-			Assert.Equal(1, _feeds.Count);
+			Assert.Equal(7, _feeds.Count);
 			Assert.Equal("Alpha", _feeds[0].Title);
-			Assert.Equal("Subscriptions", _feeds[0].Category);
+			Assert.Equal("Folder", _feeds[0].Category);
+		}
+
+		private string Feed(string name)
+		{
+			return "<outline title=\"" + name + "\" xmlUrl=\"" + _web.Put(name + ".xml", TestWeb.Rss(name, TestWeb.Item(name + "1", Day))) + "\" />";
+		}
+
+		private static string[] Texts(TreeNodeCollection nodes)
+		{
+			string[] texts = new string[nodes.Count];
+			for (int i = 0; i < nodes.Count; i++)
+				texts[i] = nodes[i].Text;
+			return texts;
 		}
 
 		/// <summary>
