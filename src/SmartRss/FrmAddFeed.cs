@@ -162,6 +162,9 @@ namespace SmartRss
             //
             txtUrl.Bounds = new Rectangle(5, txtUrl.Top, this.Width - 10, txtUrl.Height);
 
+            // The buttons share the width under the text box and are as tall as their text.
+            mnuGo.Size = new Size((label1.Width - 45) / 2, Helper.MeasureControlHeight(g, mnuGo) + 8);
+            mnuCancel.Size = mnuGo.Size;
             mnuGo.Top = txtUrl.Bottom + 20;
             mnuGo.Left = txtUrl.Left + 15;
             mnuCancel.Top = mnuGo.Top;
