@@ -122,25 +122,25 @@ namespace MilaRa.Drawing
         #endregion
         #endregion API-Methods
 
-        public Icon GetAssociagedIcon(string fullPathName)
+        public Icon GetAssociatedIcon(string fullPathName)
         {
             IntPtr hIcon = IntPtr.Zero;
             try
             {
                 // A fixed-size buffer stands in for the native file info structure; its length is
                 // passed as the structure size.
-                byte[] backing = new byte[692];
-                SHGetFileInfo(fullPathName, 0, backing, (uint)backing.Length, SHGFI_ICON | SHGFI_SMALLICON);
+                byte[] fileInfo = new byte[692];
+                SHGetFileInfo(fullPathName, 0, fileInfo, (uint)fileInfo.Length, SHGFI_ICON | SHGFI_SMALLICON);
                 
                 // The first field of the info buffer holds the icon handle, read as 32 bits, which
                 // fits the handle size on this platform.
-                hIcon = new IntPtr(BitConverter.ToInt32(backing, 0));
+                hIcon = new IntPtr(BitConverter.ToInt32(fileInfo, 0));
 
                 // Any failure while turning the handle into an Icon falls through to the bundled
                 // folder icon below.
-                Icon temp = new Icon(new System.IO.MemoryStream(GetIcon(hIcon, false)));
+                Icon icon = new Icon(new MemoryStream(GetIcon(hIcon, false)));
                 DestroyIcon(hIcon);
-                return temp;
+                return icon;
             }
             catch
             {
@@ -148,8 +148,7 @@ namespace MilaRa.Drawing
                 if (hIcon != IntPtr.Zero)
                     DestroyIcon(hIcon);
                 string resourcePath = SmartRss.Helper.GetImageResourcePath("folderfile.ico");
-                Icon folderfile = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream(resourcePath));
-                return folderfile;    
+                return new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream(resourcePath));
             }
             
         }
@@ -263,35 +262,35 @@ namespace MilaRa.Drawing
             bw.Write((ushort)1);    //planes
             bw.Write((ushort)8);    //bits
             int basePos = (int)ms.Position;
-            int tstLEN = Marshal.SizeOf(typeof(BITMAPINFOHEADER));
+            int resourceLength = Marshal.SizeOf(typeof(BITMAPINFOHEADER));
             // Placeholder for the resource byte count; its stream position is kept in basePos and
-            // it is rewritten at the end once tstLEN holds the header, palette, colour and mask
+            // it is rewritten at the end once resourceLength holds the header, palette, colour and mask
             // sizes.
-            bw.Write((int)0);   //bytes in resource----will be right again later of course...
+            bw.Write(0);   //bytes in resource----will be right again later of course...
             // The image data starts right after this offset field and the byte-count field, 8
             // bytes past basePos, which is also the end of the 22-byte icon directory.
-            bw.Write((int)(basePos + 8));   //offset
+            bw.Write(basePos + 8);   //offset
             //construct palette                                                                     --------->PALETTE
             int[] iPalette = new int[256];
             IntPtr hPalette = GetStockObject(DEFAULT_PALETTE);
             uint colors = GetPaletteEntries(hPalette, 0, 256, iPalette);
             // Each palette entry takes 4 bytes (blue, green, red, reserved), so the total size
             // grows by colors * 4.
-            tstLEN += (int)colors * 4;
+            resourceLength += (int)colors * 4;
 
-            bw.Write((uint)bmpInfo.biSize);
-            bw.Write((int)bmpInfo.biWidth);
+            bw.Write(bmpInfo.biSize);
+            bw.Write(bmpInfo.biWidth);
             // The header inside an icon resource gives twice the image height, because the colour
             // bitmap and the AND mask are stored one after the other.
-            bw.Write((int)(bmpInfo.biHeight * 2));
-            bw.Write((uint)bmpInfo.biPlanesAndBitcount);
-            bw.Write((uint)bmpInfo.biCompression);
-            bw.Write((uint)bmpInfo.biSizeImage);
-            bw.Write((int)bmpInfo.biXPelsPerMeter);
-            bw.Write((int)bmpInfo.biYPelsPerMeter);
+            bw.Write(bmpInfo.biHeight * 2);
+            bw.Write(bmpInfo.biPlanesAndBitcount);
+            bw.Write(bmpInfo.biCompression);
+            bw.Write(bmpInfo.biSizeImage);
+            bw.Write(bmpInfo.biXPelsPerMeter);
+            bw.Write(bmpInfo.biYPelsPerMeter);
             // biClrUsed is written as the number of entries actually read, so readers take the
             // palette length from here.
-            bw.Write((uint)colors);
+            bw.Write(colors);
             bw.Write(0);
 
 
@@ -304,10 +303,10 @@ namespace MilaRa.Drawing
                 bw.Write((byte)(iPalette[i]));
                 bw.Write((byte)0);
             }
-            byte[] back = new byte[(int)bmpInfo.biSizeImage];
-            Marshal.Copy(hMemBitmap, back, 0, (int)bmpInfo.biSizeImage);
-            bw.Write(back, 0, (int)bmpInfo.biSizeImage);
-            tstLEN += (int)bmpInfo.biSizeImage;
+            byte[] bits = new byte[(int)bmpInfo.biSizeImage];
+            Marshal.Copy(hMemBitmap, bits, 0, (int)bmpInfo.biSizeImage);
+            bw.Write(bits, 0, (int)bmpInfo.biSizeImage);
+            resourceLength += (int)bmpInfo.biSizeImage;
             // The mask is 1 bit per pixel: a 16-wide row is ((16+31)&~31)>>3 = 4 bytes, so a 16x16
             // mask is 64 bytes.
             bmpInfo.biPlanesAndBitcount = 1 | ((uint)1 << 16);
@@ -318,15 +317,15 @@ namespace MilaRa.Drawing
             hOldBitmap = SelectObject(hMemDC, hMaskBitmap);
             DrawIconEx(hMemDC, 0, 0, hIcon, 0, 0, 0, 0, DI_Flags.DI_MASK);
             SelectObject(hMemDC, hOldBitmap);  
-            back = new byte[(int)bmpInfo.biSizeImage];
-            Marshal.Copy(hMemBitmap, back, 0, (int)bmpInfo.biSizeImage);
-            bw.Write(back, 0, (int)bmpInfo.biSizeImage);
-            tstLEN += (int)bmpInfo.biSizeImage;
+            bits = new byte[(int)bmpInfo.biSizeImage];
+            Marshal.Copy(hMemBitmap, bits, 0, (int)bmpInfo.biSizeImage);
+            bw.Write(bits, 0, (int)bmpInfo.biSizeImage);
+            resourceLength += (int)bmpInfo.biSizeImage;
 
             // Goes back to the placeholder and overwrites it with the real resource length; the
             // stream is not moved forward again, as nothing else is written.
             bw.BaseStream.Position = basePos;
-            bw.Write(tstLEN);
+            bw.Write(resourceLength);
             DeleteObject(hBitmap);
             DeleteObject(hMaskBitmap);
 

@@ -103,12 +103,12 @@ namespace MilaRa.Windows.Forms
             // mnuSelect
             // 
             this.mnuSelect.Text = "Select";
-            this.mnuSelect.Click += new System.EventHandler(this.menuItem1_Click);
+            this.mnuSelect.Click += new System.EventHandler(this.mnuSelect_Click);
             // 
             // mnuCancel
             // 
             this.mnuCancel.Text = "Cancel";
-            this.mnuCancel.Click += new System.EventHandler(this.menuItem2_Click);
+            this.mnuCancel.Click += new System.EventHandler(this.mnuCancel_Click);
             // 
             // FileDialog
             // 
@@ -162,13 +162,13 @@ namespace MilaRa.Windows.Forms
 			mnuSelect.Enabled = selectable;
 
 		}
-		private void menuItem2_Click(object sender, System.EventArgs e)
+		private void mnuCancel_Click(object sender, System.EventArgs e)
 		{
 			DialogResult = DialogResult.Cancel;
 			Close();
 		}
 
-		private void menuItem1_Click(object sender, System.EventArgs e)
+		private void mnuSelect_Click(object sender, System.EventArgs e)
 		{
 			int index = _fileList.SelectedIndex;
 			if ( index < 0 )
@@ -202,7 +202,7 @@ namespace MilaRa.Windows.Forms
 			FileListItem fli = (FileListItem)_fileList.Items[index].Tag;
 			if ( fli.FileType == FileTypes.File )
 			{
-				menuItem1_Click(null,null);
+				mnuSelect_Click(null,null);
 				return;
 			}
 			CurrentDir = fli.FullPathName;
@@ -275,7 +275,7 @@ namespace MilaRa.Windows.Forms
 			{
 				// Valid values run from 1 to half the entry count, so the example above allows 1
 				// or 2. Any other value throws and leaves the current index unchanged.
-				if ((int)(_filters.Length / 2) >= value && value > 0)
+				if (_filters.Length / 2 >= value && value > 0)
 				{
 					_filterIndex = value;
 					load();
@@ -311,8 +311,8 @@ namespace MilaRa.Windows.Forms
 				// The pattern sits at position index*2-1, so index 1 reads entry 1 ("*.*" by
 				// default). A pattern such as "*.txt;*.log" is split on semicolons and each part
 				// is listed in turn. Files are listed only in open mode.
-				string fleFilter = _filters[(_filterIndex * 2) - 1];
-				foreach ( string ff in fleFilter.Split(';') )
+				string fileFilter = _filters[(_filterIndex * 2) - 1];
+				foreach ( string ff in fileFilter.Split(';') )
 				{
 					string[] s = Directory.GetFiles(CurrentDir, ff);
 					for ( int i = 0; i < s.Length; i++ )

@@ -54,7 +54,7 @@ namespace MilaRa.Windows.Forms
 
 			FileListItem fli = (FileListItem)Items[e.Index].Tag;
 			string name = (fli.FileType == FileTypes.ParentDirectory) ? ".." : Path.GetFileName(fli.FullPathName);
-			Icon icon = new IconEx().GetAssociagedIcon(fli.FullPathName);
+			Icon icon = new IconEx().GetAssociatedIcon(fli.FullPathName);
 			e.Graphics.DrawIcon(icon, e.Bounds.Left + 3 - HScrollBar.Value, e.Bounds.Top + 3);
 
 			Brush brush = new SolidBrush(color);

@@ -154,7 +154,7 @@ namespace MilaRa.Windows.Forms
 	{
 		private System.Drawing.Rectangle _rect = new Rectangle(0, 0, 0,0);
 		private Font _font;
-		private object _obj;
+		private object _tag;
 		/// <summary>
 		/// Per-sub-item sizes; null until the caller assigns them.
 		/// </summary>
@@ -164,12 +164,12 @@ namespace MilaRa.Windows.Forms
 
 		public OwnerDrawnListItem(object tag) 
 		{
-			_obj = tag;
+			_tag = tag;
 		}
 
 		protected void Dispose() 
 		{
-			_obj = null;
+			_tag = null;
 		}
 
 		public Rectangle Bounds 
@@ -188,11 +188,11 @@ namespace MilaRa.Windows.Forms
 		{
 			get 
 			{
-				return _obj;
+				return _tag;
 			}
 			set 
 			{
-				_obj = value;
+				_tag = value;
 			}
 		}
 

@@ -291,7 +291,7 @@ namespace MilaRa.Windows.Forms
 			_g = null;
 		}
 
-		protected override void OnPaintBackground(PaintEventArgs paintg)
+		protected override void OnPaintBackground(PaintEventArgs e)
 		{
 		
 		}
