@@ -346,13 +346,13 @@ public sealed class Core
 		StringBuilder sb = new StringBuilder();
 		outbuff[0] = 0x00; // Request the real DeviceID, not preset
 		outbuff[1] = 0x01; // Nothing to do with SDK, something to do with requesting DeviceID
-		if (!Core.KernelIoControl(IOCTL_HAL_GET_DEVICEID , global::System.IntPtr.Zero, 0, outbuff, nBuffSize, ref dwBytesReturned))
+		if (!Core.KernelIoControl(IOCTL_HAL_GET_DEVICEID , IntPtr.Zero, 0, outbuff, nBuffSize, ref dwBytesReturned))
 			throw new WinAPIException("Failed to get the device ID.", Marshal.GetLastWin32Error());
 		
 		//we have a GUID to decode here - missing out any checksum chars
-		global::System.Int32 dwPresetIDOffset = (global::System.Int32) BitConverter.ToInt32(outbuff,4); 
-		global::System.Int32 dwPlatformIDOffset = (global::System.Int32) BitConverter.ToInt32(outbuff,12);
-		global::System.Int32 dwPlatformIDSize   = (global::System.Int32) BitConverter.ToInt32(outbuff,16); 
+		Int32 dwPresetIDOffset = BitConverter.ToInt32(outbuff,4); 
+		Int32 dwPlatformIDOffset = BitConverter.ToInt32(outbuff,12);
+		Int32 dwPlatformIDSize   = BitConverter.ToInt32(outbuff,16); 
 
 		// Int16 values format with X4 as four hex digits even when negative, so each group keeps
 		// its fixed width.
@@ -362,7 +362,7 @@ public sealed class Core
 			BitConverter.ToInt16(outbuff, dwPresetIDOffset + 6),
 			BitConverter.ToInt16(outbuff, dwPresetIDOffset + 8)));
 
-		for (global::System.Int32 x=dwPlatformIDOffset; x<dwPlatformIDOffset+dwPlatformIDSize; x++)
+		for (Int32 x=dwPlatformIDOffset; x<dwPlatformIDOffset+dwPlatformIDSize; x++)
 		{
 			sb.Append(String.Format("{0:X2}", outbuff[x]));
 		}
