@@ -28,8 +28,8 @@ namespace SmartRss {
 						item.Title = HttpUtility.HtmlDecode(_reader.ReadString().Trim());
 						break;
 					case "link":
-						string t = _reader.GetAttribute("rel");
-						if (t == "alternate") {
+						string rel = _reader.GetAttribute("rel");
+						if (rel == "alternate") {
 							item.Link = HttpUtility.UrlDecode(_reader.GetAttribute("href"));
 						}
 						break;

@@ -33,8 +33,8 @@ namespace SmartRss {
 							}
 							break;
 						case "link":
-							string t = _reader.GetAttribute("rel");
-							if (t == "alternate") {
+							string rel = _reader.GetAttribute("rel");
+							if (rel == "alternate") {
 								channel.Link = HttpUtility.UrlDecode(_reader.GetAttribute("href"));
 							}
 							break;

@@ -248,9 +248,9 @@ namespace SmartRss
 		    // Read before Dispose, so the caller can learn through Dirty whether feeds changed
 		    // even when retrieval failed.
 		    _dirty = retriever.Dirty;
-			bool HasError = retriever.HasError;
+			bool hasError = retriever.HasError;
             retriever.Dispose();
-            if(!HasError)
+            if(!hasError)
                 Close();   
             else 
             {

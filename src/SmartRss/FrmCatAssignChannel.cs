@@ -138,11 +138,11 @@ namespace SmartRss
 
 		private void comboCategoryList_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			int currentChannelIndex;
+			int currentCategoryIndex;
 
 			// Get the index of the selected item in the ComboBox.
-			currentChannelIndex = comboCategoryList.SelectedIndex;
-			if (currentChannelIndex >= 0)
+			currentCategoryIndex = comboCategoryList.SelectedIndex;
+			if (currentCategoryIndex >= 0)
 			{
 				txtCatName.Text = (string)comboCategoryList.SelectedItem;
 			}

@@ -654,7 +654,7 @@ namespace SmartRss
             return (locString != null) ? locString : defaultString;
         }
 
-        static string toDayKeyName = "Software\\Microsoft\\Today\\Items\\SmartRssPPC";
+        static string todayKeyName = "Software\\Microsoft\\Today\\Items\\SmartRssPPC";
       
         public static void EnableTodayScreen(
             bool enable, 
@@ -667,7 +667,7 @@ namespace SmartRss
             int WM_WININICHANGE = 0x001A;
             if (enable)
             {
-                RegistryKey k = Registry.LocalMachine.CreateSubKey(toDayKeyName);
+                RegistryKey k = Registry.LocalMachine.CreateSubKey(todayKeyName);
                 k.SetValue("Type", 4);
                 k.SetValue("Enabled", 1);
                 k.SetValue("Options", 0);
@@ -684,7 +684,7 @@ namespace SmartRss
             {
                 try
                 {
-                    Registry.LocalMachine.DeleteSubKey(toDayKeyName, false);
+                    Registry.LocalMachine.DeleteSubKey(todayKeyName, false);
                     Win32Window.SendMessage(HWND_BROADCAST, WM_WININICHANGE, 242, 0);
                 }
                 catch
@@ -722,7 +722,7 @@ namespace SmartRss
         {
             try
             {
-                RegistryKey key = Registry.LocalMachine.OpenSubKey(toDayKeyName, true);
+                RegistryKey key = Registry.LocalMachine.OpenSubKey(todayKeyName, true);
                 if (key == null)
                     return;
 
@@ -770,7 +770,7 @@ namespace SmartRss
             RegistryKey key = null;
             try
             { 
-                key = Registry.LocalMachine.OpenSubKey(toDayKeyName, deleteValue);
+                key = Registry.LocalMachine.OpenSubKey(todayKeyName, deleteValue);
                 if (key == null)
                     return null;
 

@@ -514,11 +514,11 @@ namespace SmartRss
 			catch(WebException we)
 			{
 				System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
-				HttpWebResponse er = we.Response as HttpWebResponse;
-				if(er != null){
+				HttpWebResponse response = we.Response as HttpWebResponse;
+				if(response != null){
 					// A 401 response means the server rejected the name or password. Other HTTP
 					// errors show their status code and description.
-					if(er.StatusCode == HttpStatusCode.Unauthorized){
+					if(response.StatusCode == HttpStatusCode.Unauthorized){
                         string msg = "Cannot login, incorrect Username and Password combination.";
 
                         // multilanguage support
@@ -533,7 +533,7 @@ namespace SmartRss
 						return;
 					}
 
-					string msg1 = er.StatusCode.ToString() + " - " + er.StatusDescription + ".";
+					string msg1 = response.StatusCode.ToString() + " - " + response.StatusDescription + ".";
 					Helper.ShowInfoMsg(msg1);
 					return;
 				}
@@ -705,9 +705,9 @@ namespace SmartRss
 			catch(WebException we)
 			{
 				System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
-				HttpWebResponse er = we.Response as HttpWebResponse;
-				if(er != null){
-					if(er.StatusCode == HttpStatusCode.Unauthorized){
+				HttpWebResponse response = we.Response as HttpWebResponse;
+				if(response != null){
+					if(response.StatusCode == HttpStatusCode.Unauthorized){
                         string msg = "Cannot login, incorrect Username and Password combination.";
 
                         // multilanguage support
@@ -722,7 +722,7 @@ namespace SmartRss
 						return;
 					}
 
-					string msg1 = er.StatusCode.ToString() + " - " + er.StatusDescription + ".";
+					string msg1 = response.StatusCode.ToString() + " - " + response.StatusDescription + ".";
 					Helper.ShowInfoMsg(msg1);
 					return;
 

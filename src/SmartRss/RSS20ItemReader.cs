@@ -24,7 +24,7 @@ namespace SmartRss
 		{
 			// Expects the reader inside an item element and consumes nodes up to its closing tag,
 			// leaving the reader there for the caller.
-			Rss20Item i = new Rss20Item();
+			Rss20Item item = new Rss20Item();
 			try 
 			{
 				while(!(_reader.EOF))
@@ -38,42 +38,42 @@ namespace SmartRss
 					switch(_reader.LocalName)
 					{
 						case "title":
-							i.Title = Helper.CleanupString(HttpUtility.HtmlDecode(_reader.ReadString().Trim()));
+							item.Title = Helper.CleanupString(HttpUtility.HtmlDecode(_reader.ReadString().Trim()));
 							break;
 						case "link":
-							i.Link = Helper.DecodeStoredUrl(_reader.ReadString().Trim());
+							item.Link = Helper.DecodeStoredUrl(_reader.ReadString().Trim());
 							break;
 						case "description": //may contain HTML, so don't remove spaces
-							i.Description = HttpUtility.HtmlDecode(_reader.ReadString());
+							item.Description = HttpUtility.HtmlDecode(_reader.ReadString());
 							break;
 						case "isRead":
 							// bool.Parse throws on anything but true or false; the exception goes
 							// to the caller.
-							i.IsRead = bool.Parse(_reader.ReadString());
+							item.IsRead = bool.Parse(_reader.ReadString());
 							break;
 						case "author":
 						// Matched by local name, so a prefixed form such as dc:creator lands here
 						// too.
 						case "creator":
-							i.Author = Helper.CleanupString(HttpUtility.HtmlDecode(_reader.ReadString().Trim()));
+							item.Author = Helper.CleanupString(HttpUtility.HtmlDecode(_reader.ReadString().Trim()));
 							break;
 						case "guid":
-							i.Guid = HttpUtility.UrlDecode(_reader.ReadString().Trim());
+							item.Guid = HttpUtility.UrlDecode(_reader.ReadString().Trim());
 							break;
 						case "pubDate":
 						case "date":		//dc:date
-							i.PubDate = Helper.ParseDateTime(_reader.ReadString());
-							i.NoPubDate = false;
+							item.PubDate = Helper.ParseDateTime(_reader.ReadString());
+							item.NoPubDate = false;
 							break;
 						case "encoded":	//content:encoded
 							// Only content:encoded replaces the description; an encoded element
 							// with any other prefix is skipped.
 							if (_reader.Prefix != "content")
 								break;
-							i.Description = HttpUtility.HtmlDecode(_reader.ReadString());
+							item.Description = HttpUtility.HtmlDecode(_reader.ReadString());
 							break;
 						case "desFileName":
-							i.DesFileName = _reader.ReadString();
+							item.DesFileName = _reader.ReadString();
 							break;
 						case "enclosure":
 							if(_reader.AttributeCount < 1)
@@ -89,11 +89,11 @@ namespace SmartRss
 
 							string type =  _reader.GetAttribute("type") != null? _reader.GetAttribute("type") : "unKnown";
 						
-							string txt_length = _reader.GetAttribute("length") != null ? _reader.GetAttribute("length") : "0";
-							if (txt_length == null) break;
-							if (txt_length == "") txt_length = "0";
+							string lengthText = _reader.GetAttribute("length") != null ? _reader.GetAttribute("length") : "0";
+							if (lengthText == null) break;
+							if (lengthText == "") lengthText = "0";
 							long length = 0;
-							try { length = long.Parse(txt_length); }
+							try { length = long.Parse(lengthText); }
 							catch
 							{ 
 								length = 0; // pour ne pas etre bloque !
@@ -103,24 +103,24 @@ namespace SmartRss
 							// bogus size is never stored.
 							if (length == 1) length = 0;
 						
-							i.Enclosure = new Enclosure(url, type, length); 
+							item.Enclosure = new Enclosure(url, type, length); 
 							break;
 					}                
 				}
 				// With no title, up to 22 characters of the description are used, e.g. a
 				// 30-character description gives its first 22 plus "...".
-				if(i.Title == "")
+				if(item.Title == "")
 				{
-					if(i.Description.Length > 22)
-						i.Title = i.Description.Substring(0, 22) + "...";
+					if(item.Description.Length > 22)
+						item.Title = item.Description.Substring(0, 22) + "...";
 					else
-						i.Title = i.Description;
+						item.Title = item.Description;
 				}
 				// Items without a guid fall back to their title as identity, so two items with the
 				// same title share one id.
-				if (i.Guid == "")
-					i.Guid = i.Title;
-				return i;
+				if (item.Guid == "")
+					item.Guid = item.Title;
+				return item;
 			}
 			catch
 			{

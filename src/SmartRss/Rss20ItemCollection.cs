@@ -13,9 +13,9 @@ namespace SmartRss {
 	public partial class Rss20ItemCollection {
 		public Rss20Item[] Items {
 			get {
-				Rss20Item[] items = new Rss20Item[List2.Count];
-				for (int i = 0; i < List2.Count; i++) {
-					items[i] = (Rss20Item)List2[i];
+				Rss20Item[] items = new Rss20Item[List.Count];
+				for (int i = 0; i < List.Count; i++) {
+					items[i] = (Rss20Item)List[i];
 				}
 				return items;
 			}

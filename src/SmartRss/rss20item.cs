@@ -2,7 +2,7 @@
  * Holds one feed's entries in a list ordered newest first and merges downloaded entries into it.
  * Insert looks up an incoming entry by Guid and then either adds it, replaces the stored one or
  * keeps the stored one. The choice rests on whether the entry has a date and on how its date or
- * text compares with the stored entry's. FindInsertPos keeps date order on insertion, and Sort2
+ * text compares with the stored entry's. FindInsertPos keeps date order on insertion, and Sort
  * with Rss20ItemComparer restores it. Replacement and RemoveRange delete the stored text files of
  * dropped entries under config.SubDataPath.
  */
@@ -119,27 +119,27 @@ namespace SmartRss
     public partial class Rss20ItemCollection
     {
         #region Fields/Properties
-        private ArrayList _list2;
-        public ArrayList List2
+        private ArrayList _list;
+        public ArrayList List
         {
-            get { return _list2; }
-            set { _list2 = value; }
+            get { return _list; }
+            set { _list = value; }
         }
 
         public void Clear()
         {
-            List2.Clear();
+            List.Clear();
         }
 
         public Rss20ItemCollection()
         {
-            List2 = new ArrayList();
+            List = new ArrayList();
         }
 
         public Rss20Item this[int index]
         {
-            get { return (Rss20Item)List2[index]; }
-            set { List2[index] = value; }
+            get { return (Rss20Item)List[index]; }
+            set { List[index] = value; }
         }
 
         /// <summary>
@@ -147,13 +147,13 @@ namespace SmartRss
         /// </summary>
         public int Add(Rss20Item value)
         {
-            List2.Add(value);
+            List.Add(value);
             return 1;
         }
 
         public int InsertAt(int pPos, Rss20Item pNewItem)
         {
-            List2.Insert(pPos,pNewItem);
+            List.Insert(pPos,pNewItem);
             return 1;
         }
         #endregion
@@ -183,16 +183,16 @@ namespace SmartRss
                 {
                     // An undated entry has no date to compare, so it always replaces the match and
                     // moves to the front.
-                    List2.RemoveAt(gIndex);
+                    List.RemoveAt(gIndex);
                     InsertAt(0, newItem);    // Reserve pubDate
 
                     // Compares against the stored text file of the old entry rather than its
                     // in-memory Description. That file then goes, as the new entry gets its own
                     // when the channel is saved.
-                    string strNew = SmartRssFile.ReadFile(config.SubDataPath,itemDuplicated.DesFileName);
+                    string storedDescription = SmartRssFile.ReadFile(config.SubDataPath,itemDuplicated.DesFileName);
                     Helper.DeleteItemDescriptionFile(config.SubDataPath, itemDuplicated.DesFileName);
                     // 1.2.1 New content is not the same with current
-                    if (newItem.Description != strNew)
+                    if (newItem.Description != storedDescription)
                     {
                         newItem.NewlyAdded = true;
                         return 1;
@@ -248,21 +248,21 @@ namespace SmartRss
                 Helper.DeleteItemDescriptionFile(config.SubDataPath, this[i].DesFileName);
                 this[i] = null;
             }
-            List2.RemoveRange(index, count);
+            List.RemoveRange(index, count);
         }
 
         public int Count
         {
-            get { return List2.Count; }
+            get { return List.Count; }
         }
 
         /// <summary>
         /// Orders the list newest first, using titles to break ties between equal dates.
         /// </summary>
-        public void Sort2()
+        public void Sort()
         {
             Rss20ItemComparer comp = new Rss20ItemComparer();
-            List2.Sort(comp);
+            List.Sort(comp);
         }
 
         /// <summary>
@@ -270,7 +270,7 @@ namespace SmartRss
         /// </summary>
         public int FindIndexByGuid(string guid)
         {
-            for (int i=0;i<List2.Count;i++)
+            for (int i=0;i<List.Count;i++)
             {
                 if (this[i].Guid == guid)
                     return i;
@@ -285,7 +285,7 @@ namespace SmartRss
         /// </summary>
         public int FindInsertPos(DateTime pDate)
         {
-            for (int i=List2.Count-1;i>=0;i--)
+            for (int i=List.Count-1;i>=0;i--)
             {
                 if (this[i].PubDate >= pDate)
                     return i+1;

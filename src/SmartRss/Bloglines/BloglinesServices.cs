@@ -5,7 +5,7 @@ using System.Xml;
 using System.Text;
 using System.Web;
 
-namespace SmartRss.Boglines
+namespace SmartRss.Bloglines
 {
 	public class BloglinesServices
 	{
