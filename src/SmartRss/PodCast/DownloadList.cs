@@ -55,10 +55,9 @@ namespace SmartRss.PodCast
 			_showManager = showManager;
 			_config = pConfig;
 
-			int newsize = _config.FontSize;
 			// The form font is rebuilt from the configured size before the list view is created,
 			// so the list inherits the same size.
-			this.Font = new Font(this.Font.Name,(float)newsize,FontStyle.Regular);
+			this.Font = new Font(this.Font.Name,_config.FontSize,FontStyle.Regular);
 
 			AddMenusToDictionary();
 			UpdateResources(); // localization
@@ -427,27 +426,27 @@ namespace SmartRss.PodCast
 		/// <param name="e">Event data.</param>
 		private void mainToolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
-			if (this.tbBtnDownload == (System.Windows.Forms.ToolBarButton)e.Button)
+			if (this.tbBtnDownload == e.Button)
 			{
 				this.downloadPodcast();
 				SetupToolBar();
 			}
-			else if (this.tbBtnStart == (System.Windows.Forms.ToolBarButton)e.Button)
+			else if (this.tbBtnStart == e.Button)
 			{
 				this.startSelectedJob();
 				SetupToolBar();
 			}
-			else if (this.tbBtnStop == (System.Windows.Forms.ToolBarButton)e.Button)
+			else if (this.tbBtnStop == e.Button)
 			{
 				this.stopSelectedJob();
 				SetupToolBar();
 			}
-			else if (this.tbBtnDelete == (System.Windows.Forms.ToolBarButton)e.Button)
+			else if (this.tbBtnDelete == e.Button)
 			{
 				this.deletePodcast();
 				SetupToolBar();
 			}
-			else if (this.tbBtnPlay == (System.Windows.Forms.ToolBarButton)e.Button)
+			else if (this.tbBtnPlay == e.Button)
 			{
 				this.playPodcast();
 			}

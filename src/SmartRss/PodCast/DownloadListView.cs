@@ -52,14 +52,14 @@ namespace SmartRss.PodCast {
 					if (SelectedIndex > items.Count - 1) {
 						SelectedIndex = items.Count - 1;
 					}
-					string tlpStr = " podcast(s) found";
-					string msgStr = "No podcast found";
+					string foundText = " podcast(s) found";
+					string noneFoundText = "No podcast found";
 					if (items.Count > 0) {
 						// The parent's caption doubles as the result count, e.g. 3 remaining rows
 						// give "3 podcast(s) found".
-						this.Parent.Text = items.Count.ToString() + tlpStr;
+						this.Parent.Text = items.Count.ToString() + foundText;
 					} else {
-						this.Parent.Text = msgStr;
+						this.Parent.Text = noneFoundText;
 					}
 					Refresh();
 					break;
@@ -108,16 +108,16 @@ namespace SmartRss.PodCast {
 			PodcastListViewComparer co = new PodcastListViewComparer ();
 			Items.Sort(co);
 
-			string tlpStr = " podcast(s) found";
-			string msgStr = "No podcast found";
+			string foundText = " podcast(s) found";
+			string noneFoundText = "No podcast found";
 
 			if (this.Items.Count > 0) {
 				// The first row is selected after each reload, or none (-1) when nothing matched.
 				selectedIndex = 0;
-				this.Parent.Text = this.Items.Count.ToString() + tlpStr;
+				this.Parent.Text = this.Items.Count.ToString() + foundText;
 			} else {
 				selectedIndex = -1;
-				this.Parent.Text = msgStr;
+				this.Parent.Text = noneFoundText;
 			}
 			Cursor.Current = Cursors.Default;
 		}
@@ -151,10 +151,10 @@ namespace SmartRss.PodCast {
 			font = new Font(font.Name, font.Size - 1, FontStyle.Regular);
 			// The sample string sets a minimum line height, so an empty Msg still reserves a
 			// status line; the taller of the two heights wins.
-			SizeF lblTitleSizef = e.Graphics.MeasureString("AHWl98%", font);
-			textHeight = (int)lblTitleSizef.Height;
-			lblTitleSizef = Helper.MeasureStringExtend(e.Graphics, show.Msg, font, lWidth);
-			textHeight = (textHeight > lblTitleSizef.Height) ? textHeight : (int)lblTitleSizef.Height;
+			SizeF statusSizeF = e.Graphics.MeasureString("AHWl98%", font);
+			textHeight = (int)statusSizeF.Height;
+			statusSizeF = Helper.MeasureStringExtend(e.Graphics, show.Msg, font, lWidth);
+			textHeight = (textHeight > statusSizeF.Height) ? textHeight : (int)statusSizeF.Height;
 			// Adds 3 pixels of padding, e.g. a 14-pixel title and a 12-pixel status line give
 			// Height 14 + 1 + 12 + 3 = 30.
 			items[index].Height += textHeight + 3;
@@ -303,12 +303,12 @@ namespace SmartRss.PodCast {
 		/// </summary>
 		public class PodcastListViewComparer: IComparer {
 			int IComparer.Compare( Object x, Object y) {
-				PodcastShow s = (PodcastShow)((OwnerDrawnListItem)x).Tag;
-				PodcastShow s1 = (PodcastShow)((OwnerDrawnListItem)y).Tag;
-				if (s.ShowDate == s1.ShowDate) {
-					return s.Title.CompareTo(s1.Title);
+				PodcastShow showX = (PodcastShow)((OwnerDrawnListItem)x).Tag;
+				PodcastShow showY = (PodcastShow)((OwnerDrawnListItem)y).Tag;
+				if (showX.ShowDate == showY.ShowDate) {
+					return showX.Title.CompareTo(showY.Title);
 				} else {
-					if (s.ShowDate > s1.ShowDate) {
+					if (showX.ShowDate > showY.ShowDate) {
 						return -1;
 					} else {
 						return 1;

@@ -490,26 +490,26 @@ namespace SmartRss.PodCast
             int bottomControlBottom = ((Control)bottomSender).Bottom;
             int controlHeight = bottomControlBottom - topControlTop;
 
-            int t = vs.Value;
+            int scrollTop = vs.Value;
 
             // Control starts below the current top: leave the view alone while its bottom is also
             // inside the client height.
-            if (t < topControlTop)
+            if (scrollTop < topControlTop)
             {
-                if (bottomControlBottom < t + this.ClientSize.Height)
+                if (bottomControlBottom < scrollTop + this.ClientSize.Height)
                     // but bottom control is still on screen, do nothing
                     return;
             }
 
             // With one control, controlHeight is its own height, so this fires when the control
             // lies at or above the view top, scrolling it to the top edge.
-            if (bottomControlBottom < t + controlHeight)
+            if (bottomControlBottom < scrollTop + controlHeight)
                 // set scroll position to top control if both controls can fit into the screen
                 vs.Value = topControlTop;
 
             // Example: client height 180, control bottom at 400, value 100: 400 > 280, so value
             // becomes 400 - 180 + 5 = 225.
-            if (bottomControlBottom > t + this.ClientSize.Height)
+            if (bottomControlBottom > scrollTop + this.ClientSize.Height)
                 // set the scroll position to bottom control if controls won't fit into screen
                 vs.Value = bottomControlBottom - this.ClientSize.Height + 5;
 
