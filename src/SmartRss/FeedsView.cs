@@ -70,8 +70,8 @@ namespace SmartRss
 			if(base.Items[index].Width==0)
 			{
 				base.Items[index].Width=base.ClientSize.Width-24-vs.Width;
-				ChannelLink f=(ChannelLink)base.Items[index].Tag;
-				string feedText="("+f.NewItemCount+"/"+f.TotalItemCount+") "+f.Title;
+				ChannelLink feed=(ChannelLink)base.Items[index].Tag;
+				string feedText="("+feed.NewItemCount+"/"+feed.TotalItemCount+") "+feed.Title;
 				if(this._wrapText==true)
 				{
 					SizeF measureResult=Helper.MeasureStringExtend(e.Graphics,feedText
@@ -141,9 +141,9 @@ namespace SmartRss
 			{
 				itemText=Helper.ShortString(itemText,e.Graphics,base.Items[e.Index].Font,base.Items[e.Index].Width);
 			}
-			RectangleF f=new Rectangle(e.Bounds.X+iconWidth+8-HScrollBar.Value,e.Bounds.Top
+			RectangleF textRect=new Rectangle(e.Bounds.X+iconWidth+8-HScrollBar.Value,e.Bounds.Top
 				,base.Items[e.Index].Width,base.Items[e.Index].Height);
-			e.Graphics.DrawString(itemText,base.Items[e.Index].Font,brush,f);
+			e.Graphics.DrawString(itemText,base.Items[e.Index].Font,brush,textRect);
 			Pen p=new Pen(Color.DarkGray);
 			e.Graphics.DrawLine(p,1,e.Bounds.Top+e.Bounds.Height
 				,ClientSize.Width-(VScrollBar.Visible==true?VScrollBar.Width:2)

@@ -173,7 +173,7 @@ namespace SmartRss
             // mnuDone
             // 
             this.mnuDone.Text = "Done";
-            this.mnuDone.Click += new System.EventHandler(this.menuItem1_Click);
+            this.mnuDone.Click += new System.EventHandler(this.mnuDone_Click);
             // 
             // mnuMenu
             // 
@@ -223,7 +223,7 @@ namespace SmartRss
 		#endregion
 
 		#region events
-		private void menuItem1_Click(object sender, System.EventArgs e)
+		private void mnuDone_Click(object sender, System.EventArgs e)
 		{
 			Close();
 		}

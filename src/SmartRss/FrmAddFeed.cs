@@ -312,7 +312,7 @@ namespace SmartRss
         {
           // Paste is only enabled while the clipboard holds text, re-checked each time the menu
           // opens.
-          this.menuItemPaste.Enabled = WinApi.IsClipbordTextAvailable();
+          this.menuItemPaste.Enabled = WinApi.IsClipboardTextAvailable();
         }
 
         private void InitializeComponent()

@@ -88,7 +88,7 @@ namespace SmartRss
 					//If the browser's visible
 					if (_browser.Visible == true)
 					{
-						iKeyDownCode = (int)m.WParam.ToInt32();
+						iKeyDownCode = m.WParam.ToInt32();
 						//If the user pressed 2 (50) or 5 (53), pass it to the browser key proc
 						if ((iKeyDownCode == (int)Keys.D2 || iKeyDownCode == (int)Keys.D5) && 
 							BrowserKeyProc != null)

@@ -104,17 +104,17 @@ namespace SmartRss
 
                 }
 
-                Font f;
+                Font itemFont;
 
                 // Unread articles get a bold font. The font is built from the control's font at
                 // the time of this call, so a later font change does not reach existing items.
                 if (!rssItem.IsRead)
                 {
-                    f = new Font(this.Font.Name, this.Font.Size, FontStyle.Bold);
+                    itemFont = new Font(this.Font.Name, this.Font.Size, FontStyle.Bold);
                 }
                 else
                 {
-                    f = new Font(this.Font.Name, this.Font.Size, FontStyle.Regular);
+                    itemFont = new Font(this.Font.Name, this.Font.Size, FontStyle.Regular);
                 }
 
 
@@ -122,7 +122,7 @@ namespace SmartRss
                 // Index holds the position in channel.Items, not in this list, so when
                 // newItemsOnly skips read articles the two numbers differ.
                 item.Index = i;
-                item.Font = f;
+                item.Font = itemFont;
                 newItems.Add(item);
             }
 
@@ -319,27 +319,27 @@ namespace SmartRss
             }
 
 
-            string subStr1 = rssItem.DisplayAuthor;
+            string authorText = rssItem.DisplayAuthor;
             // Without wrapping, Helper.ShortString trims the text to fit the width. With wrapping,
             // the full text is drawn into a rectangle that MeasureItem already sized for it.
             if (!this._wrapText)
             {
-                subStr1 = Helper.ShortString(subStr1, e.Graphics, font, width);
+                authorText = Helper.ShortString(authorText, e.Graphics, font, width);
             }
 
             // Text starts 8 pixels to the right of the marker bitmap's width, whatever the marker
             // column holds.
             RectangleF rectF = new Rectangle(rect.X + bitmapCur.Width + 8 - HScrollBar.Value , rect.Top, width, subHeight0);
-            e.Graphics.DrawString(subStr1, font, brush, rectF);
+            e.Graphics.DrawString(authorText, font, brush, rectF);
 
-            string subStr2 = rssItem.Title;
+            string titleText = rssItem.Title;
             if (!this._wrapText)
             {
-                subStr2 = Helper.ShortString(subStr2, e.Graphics, font, width);
+                titleText = Helper.ShortString(titleText, e.Graphics, font, width);
             }
 
             rectF = new Rectangle(rect.X + bitmapCur.Width + 8 - HScrollBar.Value, rect.Top + subHeight0, width, subHeight1);
-            e.Graphics.DrawString(subStr2, font, brush, rectF);
+            e.Graphics.DrawString(titleText, font, brush, rectF);
 
             Pen linePen = new Pen(Color.DarkGray);
             // The separator runs along the item's bottom edge. It stops short of the vertical

@@ -403,20 +403,20 @@ namespace SmartRss
 
         /// <summary>
         /// Scrolls the panel so the focused control is visible. Every caller passes the same
-        /// control for top and bottom, so h is that control's own height. If the control already
+        /// control for top and bottom, so controlHeight is that control's own height. If the control already
         /// lies below the current scroll position and ends inside the visible area, nothing moves.
         /// </summary>
         private void SetScrollPosition(object topSender, object bottomSender)
         {
             unHighlightAll();
 
-            Control c1 = (Control)topSender;
-            int top = c1.Top;
+            Control topControl = (Control)topSender;
+            int top = topControl.Top;
 
-            Control c2 = (Control)bottomSender;
-            int bottom = c2.Bottom;
+            Control bottomControl = (Control)bottomSender;
+            int bottom = bottomControl.Bottom;
 
-            int h = bottom - top;
+            int controlHeight = bottom - top;
 
             int pos = vs.Value;
             if (pos < top)
@@ -427,9 +427,9 @@ namespace SmartRss
                 }
             }
 
-            // A control whose bottom is above pos + h is at least partly scrolled off the top, so
+            // A control whose bottom is above pos + controlHeight is at least partly scrolled off the top, so
             // the view jumps to its top edge.
-            if (bottom < pos + h)
+            if (bottom < pos + controlHeight)
             {
                 // push down
 
@@ -490,15 +490,15 @@ namespace SmartRss
 
             // These start at -1, not 0, so an empty or non-numeric hour or minute fails the range
             // check instead of passing as midnight.
-            int h = -1;
-            int m = -1;
+            int hour = -1;
+            int minute = -1;
 
             try
             {
-                h = Int32.Parse(txtStartTimeH.Text.Trim());
+                hour = Int32.Parse(txtStartTimeH.Text.Trim());
             }
             catch {}
-            if ( h < 0 || h > 23)
+            if ( hour < 0 || hour > 23)
             {
                 if (chkUseSchedule.Checked)
                 {
@@ -521,10 +521,10 @@ namespace SmartRss
 
             try
             {
-                m = Int32.Parse(txtStartTimeM.Text.Trim());
+                minute = Int32.Parse(txtStartTimeM.Text.Trim());
             }
             catch {}
-            if (m < 0 || m > 59)
+            if (minute < 0 || minute > 59)
             {
                 if (chkUseSchedule.Checked)
                 {

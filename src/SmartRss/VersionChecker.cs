@@ -46,14 +46,14 @@ namespace SmartRss
                 url += "&tc=" + pTimedCheck.ToString();  // add in whether this is a 'timed' check
 				_currentVersionStr = Helper.GetHTMLFromUrl(url);
 
-                string[] sAry = _currentVersionStr.Split(".".ToCharArray());
-                if (sAry.Length < 3)
+                string[] versionParts = _currentVersionStr.Split(".".ToCharArray());
+                if (versionParts.Length < 3)
                 {
                     throw new FormatException(_currentVersionStr);
                 }
-                int major = int.Parse(sAry[0]);
-                int minor = int.Parse(sAry[1]);
-				int build = int.Parse(sAry[2]);
+                int major = int.Parse(versionParts[0]);
+                int minor = int.Parse(versionParts[1]);
+				int build = int.Parse(versionParts[2]);
 				
 				if (major > currentVersion.Major)
 				{
@@ -135,9 +135,7 @@ namespace SmartRss
 		#region Private Methods
 		public static Version GetCurrentVersion()
 		{
-			Assembly a = Assembly.GetExecutingAssembly();
-			AssemblyName aName = a.GetName();
-			return aName.Version;
+			return Assembly.GetExecutingAssembly().GetName().Version;
 		}
 
 		/// <summary>

@@ -98,7 +98,7 @@ namespace SmartRss
         private System.Windows.Forms.MenuItem mnuItemDownload;
         private System.Windows.Forms.MenuItem mnuItemDelete;
         private System.Windows.Forms.MenuItem menuCategoryAsRead;
-        private System.Windows.Forms.MenuItem mnuShcedules;
+        private System.Windows.Forms.MenuItem mnuSchedules;
         private System.Windows.Forms.ToolBarButton tbBtnToggleNew;
         private System.Windows.Forms.ToolBarButton tbBtnDownload;
 		private System.Windows.Forms.ContextMenu contextMenuNews;
@@ -211,7 +211,7 @@ namespace SmartRss
             this.AddMenuToDictionary(mnuPreFetchImages, "mnuPreFetchImages");
             this.AddMenuToDictionary(mnuPodcastsSettings, "mnuPodcastsSettings");
             this.AddMenuToDictionary(mnuOtherSettings, "mnuOtherSettings");
-            this.AddMenuToDictionary(mnuShcedules, "mnuShcedules");
+            this.AddMenuToDictionary(mnuSchedules, "mnuShcedules");
             this.AddMenuToDictionary(mnuAbout, "mnuAbout");
             this.AddMenuToDictionary(feeds_exit, "feeds_exit");
             this.AddMenuToDictionary(mnuItemView, "mnuItemView");
@@ -334,10 +334,10 @@ namespace SmartRss
             // the view.
             Application.DoEvents();
 
-            // DisplayToDayArticle does nothing until _loaded is set, so Activated events during
+            // DisplayTodayArticle does nothing until _loaded is set, so Activated events during
             // start-up are ignored.
             _loaded = true;
-            DisplayToDayArticle();
+            DisplayTodayArticle();
 
             // This broadcast is what makes the Today screen pick up the item on start-up.
             if (this.mnuToday.Checked)
@@ -357,12 +357,12 @@ namespace SmartRss
 			AddChannel();
 		}
 
-		private void menuItem4_Click(object sender, System.EventArgs e)
+		private void mnuAllChannels_Click(object sender, System.EventArgs e)
 		{
 			GetNewsForAllChannels(false);
 		}
 
-		private void menuItem5_Click(object sender, System.EventArgs e)
+		private void mnuSelectedChannels_Click(object sender, System.EventArgs e)
 		{
             GetNewsForChannel();
 		}
@@ -557,21 +557,21 @@ namespace SmartRss
             if (browser.Visible)
             {
                 string msg = "";
-                string res = "";
+                string msgKey = "";
                 if (mnuDpad.Checked)
                 {
                     msg = "DPad mode is on, up key - previous article, down key - next article, left key - previous screen.";
-                    res = "mainFrm_msgDpadOn";
+                    msgKey = "mainFrm_msgDpadOn";
                 }
                 else
                 {
                     msg = "DPad mode is off.";
-                    res = "mainFrm_msgDpadOff";
+                    msgKey = "mainFrm_msgDpadOff";
                 }
 
                 try
                 {
-                    msg = ResourceManager.Instance.GetString(res);
+                    msg = ResourceManager.Instance.GetString(msgKey);
                 }
                 catch { }
 
@@ -677,7 +677,7 @@ namespace SmartRss
             this.MarkSelectedCategoryAsRead();
         }
 
-        private void mnuShcedules_Click(object sender, EventArgs e)
+        private void mnuSchedules_Click(object sender, EventArgs e)
         {
             this.ShowScheduleSettings();
         }
@@ -1003,7 +1003,7 @@ namespace SmartRss
             {
                 todayTimer.Enabled = false;
             }
-            DisplayToDayArticle();
+            DisplayTodayArticle();
         }
 
         private void mnuToday_Click(object sender, EventArgs e)
@@ -2427,7 +2427,7 @@ namespace SmartRss
             try
             {
                 string appPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\SmartRssPPC.exe";
-                _theConfig.StartAppTriggerHandle = (int)UserNotifications.RunApplication(appPath, "", startTime);
+                _theConfig.StartAppTriggerHandle = UserNotifications.RunApplication(appPath, "", startTime);
             }
             catch { }
             finally
@@ -2522,7 +2522,7 @@ namespace SmartRss
                     try
                     {
                         string appPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\SmartRssPPC.exe";
-                        _theConfig.StartAppTriggerHandle = (int)UserNotifications.RunApplication(appPath, "", startTime);
+                        _theConfig.StartAppTriggerHandle = UserNotifications.RunApplication(appPath, "", startTime);
                     }
                     catch { }
                     finally
@@ -2563,16 +2563,16 @@ namespace SmartRss
         {
             if (_getNewsTimer != null)
             {
-                // Change(-1, -1) disables further callbacks before Dispose. A callback already
+                // Infinite times disable further callbacks before Dispose. A callback already
                 // running may still finish.
-                _getNewsTimer.Change(-1, -1);
+                _getNewsTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 _getNewsTimer.Dispose();
                 _getNewsTimer = null;
             }
 
             if (_setTriggerTimer != null)
             {
-                _setTriggerTimer.Change(-1, -1);
+                _setTriggerTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 _setTriggerTimer.Dispose();
                 _setTriggerTimer = null;
             }
@@ -2908,9 +2908,9 @@ namespace SmartRss
 
             // Start from -1 so a failed power query does not look like the skip state tested
             // below.
-            int powerState = -1;
+            int powerState = (int)DevicePowerState.Unspecified;
             WinApi.GetDevicePower("BKL1:", 1, ref powerState);
-            if (powerState == 4)
+            if (powerState == (int)DevicePowerState.D4)
             {
                 return;
             }
@@ -3005,7 +3005,7 @@ namespace SmartRss
         /// Open the article chosen on the Today screen, if the helper says one is pending. New-only
         /// mode is switched off first because the stored item index refers to the full list.
         /// </summary>
-        private void DisplayToDayArticle()
+        private void DisplayTodayArticle()
         {
             if (!_loaded || !mnuToday.Checked || !Helper.ShouldDisplayTodayData())
             {
@@ -3109,7 +3109,7 @@ namespace SmartRss
             this.mnuPreFetchImages = new System.Windows.Forms.MenuItem();
             this.mnuPodcastsSettings = new System.Windows.Forms.MenuItem();
             this.mnuOtherSettings = new System.Windows.Forms.MenuItem();
-            this.mnuShcedules = new System.Windows.Forms.MenuItem();
+            this.mnuSchedules = new System.Windows.Forms.MenuItem();
             this.mnuAbout = new System.Windows.Forms.MenuItem();
             this.feeds_exit = new System.Windows.Forms.MenuItem();
             this.mnuItemView = new System.Windows.Forms.MenuItem();
@@ -3172,12 +3172,12 @@ namespace SmartRss
             // mnuAllChannels
             // 
             this.mnuAllChannels.Text = "All channels";
-            this.mnuAllChannels.Click += new System.EventHandler(this.menuItem4_Click);
+            this.mnuAllChannels.Click += new System.EventHandler(this.mnuAllChannels_Click);
             // 
             // mnuSelectedChannels
             // 
             this.mnuSelectedChannels.Text = "Current channel";
-            this.mnuSelectedChannels.Click += new System.EventHandler(this.menuItem5_Click);
+            this.mnuSelectedChannels.Click += new System.EventHandler(this.mnuSelectedChannels_Click);
             // 
             // mnuGetNewsCat
             // 
@@ -3287,7 +3287,7 @@ namespace SmartRss
             this.Feeds_Settings.MenuItems.Add(this.mnuBrowser);
             this.Feeds_Settings.MenuItems.Add(this.mnuPodcastsSettings);
             this.Feeds_Settings.MenuItems.Add(this.mnuOtherSettings);
-            this.Feeds_Settings.MenuItems.Add(this.mnuShcedules);
+            this.Feeds_Settings.MenuItems.Add(this.mnuSchedules);
             this.Feeds_Settings.MenuItems.Add(this.mnuAbout);
             this.Feeds_Settings.Text = "Settings";
             // 
@@ -3346,10 +3346,10 @@ namespace SmartRss
             this.mnuOtherSettings.Text = "Other settings...";
             this.mnuOtherSettings.Click += new System.EventHandler(this.mnuOtherSettings_Click);
             // 
-            // mnuShcedules
+            // mnuSchedules
             // 
-            this.mnuShcedules.Text = "Schedules...";
-            this.mnuShcedules.Click += new System.EventHandler(this.mnuShcedules_Click);
+            this.mnuSchedules.Text = "Schedules...";
+            this.mnuSchedules.Click += new System.EventHandler(this.mnuSchedules_Click);
             // 
             // mnuAbout
             // 

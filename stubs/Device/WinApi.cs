@@ -31,7 +31,7 @@ namespace SmartRss
 			textBox.Paste();
 		}
 
-		public static bool IsClipbordTextAvailable()
+		public static bool IsClipboardTextAvailable()
 		{
 			return Clipboard.ContainsText();
 		}

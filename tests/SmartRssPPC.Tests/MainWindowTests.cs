@@ -377,7 +377,7 @@ namespace SmartRssPPC.Tests
 				Ui.Click(dlg, "mnuDone");
 			});
 			Ui.Answer("OK");
-			Ui.Click(Main, "mnuShcedules");
+			Ui.Click(Main, "mnuSchedules");
 
 			Assert.True(config.UseSchedule);
 			Assert.Equal(30, config.ScheduleMinute);

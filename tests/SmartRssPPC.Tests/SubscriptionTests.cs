@@ -163,7 +163,7 @@ namespace SmartRssPPC.Tests
 		{
 			FrmAddFeed dlg = new FrmAddFeed("add", _feeds, -1, _config);
 			Clipboard.SetText("http://127.0.0.1/pasted.xml");
-			Assert.True(WinApi.IsClipbordTextAvailable());
+			Assert.True(WinApi.IsClipboardTextAvailable());
 			TextBox box = Ui.Get<TextBox>(dlg, "txtUrl");
 			box.Text = "";
 			Ui.Click(dlg, "menuItemPaste");
