@@ -555,7 +555,7 @@ namespace SmartRss
 
         public static string GetImageResourcePath(string pBmpName)
         {
-            return string.Format("{0}", Assembly.GetExecutingAssembly().GetName().Name) + ".Core.Images." + pBmpName;
+            return Assembly.GetExecutingAssembly().GetName().Name + ".Core.Images." + pBmpName;
         }
 
         public static string GetAgentCode()
@@ -579,7 +579,7 @@ namespace SmartRss
         public static ResourceManager GetResManager()
         {
             return new ResourceManager(
-                string.Format("{0}", Assembly.GetCallingAssembly().GetName().Name) + ".Core.strings", 
+                Assembly.GetCallingAssembly().GetName().Name + ".Core.strings", 
                 Assembly.GetExecutingAssembly());
         }
         public static string FormatProgressStr(long length, long downloadedLength)
