@@ -403,8 +403,9 @@ namespace SmartRss
 
         /// <summary>
         /// Scrolls the panel so the focused control is visible. Every caller passes the same
-        /// control for top and bottom, so controlHeight is that control's own height. If the control already
-        /// lies below the current scroll position and ends inside the visible area, nothing moves.
+        /// control for top and bottom, so controlHeight is that control's own height. If the
+        /// control already lies below the current scroll position and ends inside the visible
+        /// area, nothing moves.
         /// </summary>
         private void SetScrollPosition(object topSender, object bottomSender)
         {
@@ -427,8 +428,8 @@ namespace SmartRss
                 }
             }
 
-            // A control whose bottom is above pos + controlHeight is at least partly scrolled off the top, so
-            // the view jumps to its top edge.
+            // A control whose bottom is above pos + controlHeight is at least partly scrolled off
+            // the top, so the view jumps to its top edge.
             if (bottom < pos + controlHeight)
             {
                 // push down

@@ -264,8 +264,8 @@ namespace MilaRa.Drawing
             int basePos = (int)ms.Position;
             int resourceLength = Marshal.SizeOf(typeof(BITMAPINFOHEADER));
             // Placeholder for the resource byte count; its stream position is kept in basePos and
-            // it is rewritten at the end once resourceLength holds the header, palette, colour and mask
-            // sizes.
+            // it is rewritten at the end once resourceLength holds the header, palette, colour and
+            // mask sizes.
             bw.Write(0);   //bytes in resource----will be right again later of course...
             // The image data starts right after this offset field and the byte-count field, 8
             // bytes past basePos, which is also the end of the 22-byte icon directory.
